@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class AudioControllerMuteSwitch : MonoBehaviour {
+
+	public AudioController audioController;
+	public bool isMaster;
+
+	void Awake () {
+
+		// The body is empty, so neither this check nor ToggleAudio has any effect.
+		if (!this.isMaster && CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool ("Sound")) {
+		}
+
+	}
+
+	public void ToggleAudio (bool active, string type) {
+	}
+}
