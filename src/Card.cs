@@ -43,6 +43,9 @@ public class Card : MonoBehaviour {
 		ClimbingGloves,
 		GuildSymbol,
 		ShadowOil,
+		Empty,
+		Cultist,
+		Start,
 	};
 
 	public enum CardClass {
@@ -54,7 +57,8 @@ public class Card : MonoBehaviour {
 		Informant,
 		Ability,
 		Hide,
-		Trap
+		Trap,
+		Character
 	};
 
 	public CardType cardType; 

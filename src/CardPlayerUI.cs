@@ -349,7 +349,7 @@ public class CardPlayerUI : MonoBehaviour, ICardUI {
 		}
 	}
 
-	public void UpdatePlayerUI(int currentGold) {
+	public void UpdatePlayerUI(int currentGold = 0) {
 		// A positive change shows as "total+change". A negative change needs no sign added,
 		// because the number already prints its own minus. For example, gold 12 with -3 shows
 		// "12-3".

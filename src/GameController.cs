@@ -1002,7 +1002,7 @@ private IEnumerator CoPlayerCaught()
 	
 	yield return new WaitForSeconds(1f);
 
-	floaterManager.AddFloater(LanguageManager.GetText("game.captured"), "purple", "black", cardPlayer.transform.position);
+	floaterManager.AddFloater(LanguageManager.GetText("game.captured"), "purple", "black", cardPlayer.transform.position, cardPlayer.cardState.ID);
 	yield return new WaitForSeconds(1f);
 	
 	AudioController.Play ("playerDead");
@@ -1498,7 +1498,7 @@ public IEnumerator CoScore()
 					
 				}
 				else if(selectedCards[i].cardType != Card.CardType.Chest && !selectedCards[i].cardState.hasClimbingGloves && !selectedCards[i].cardState.isShadowStepped) {
-					StartCoroutine (selectedCards[i].cardUI.CoRemoveCard());
+					StartCoroutine (selectedCards[i].cardUI.CoRemoveCard(0.3f));
 				}
 				else {
 					// Here cardPlayer.x/y still hold the starting position, because they are

@@ -140,9 +140,9 @@ public class GuildMasterCard : MonoBehaviour {
 		valueText.SetText(value.ToString());
 		typeText.SetText(LanguageManager.GetText("cardType." + card.cardType.ToString()));
 		cardIcon.SetSprite(card.cardUI.GetIconForCardType());
-		cardIcon.color = CardUIUtility.GetColorForCardIconByType(cardIcon.color,card.cardClass,card.cardType);
-		valueText.color = CardUIUtility.GetColorForCardIconByType(valueText.color,card.cardClass,card.cardType);
-		typeText.color = CardUIUtility.GetColorForCardIconByType(typeText.color,card.cardClass,card.cardType);
+		cardIcon.color = CardUIUtility.GetColorForCardIconByType(cardIcon.color,card.cardClass,card.cardType,false);
+		valueText.color = CardUIUtility.GetColorForCardIconByType(valueText.color,card.cardClass,card.cardType,false);
+		typeText.color = CardUIUtility.GetColorForCardIconByType(typeText.color,card.cardClass,card.cardType,false);
 
 		UpdateCardImage();
 	}
@@ -200,7 +200,7 @@ public class GuildMasterCard : MonoBehaviour {
 						if(this.transform.position.x < guildMasterSelectionController.selectionSlot.transform.position.x + 80){
 							// This can start on every frame the card stays in range, so
 							// CoSetCardToSlot is started repeatedly during the swipe.
-							StartCoroutine(guildMasterSelectionController.CoSetCardToSlot(this));
+							StartCoroutine(guildMasterSelectionController.CoSetCardToSlot(this, false));
 						}
 					}
 				}

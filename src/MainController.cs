@@ -218,7 +218,7 @@ public class MainController : MonoBehaviour
         ObscuredPrefs.SetString("sceneToLoad", "MapScene");
         // Saved before LoadScene so the loader and the next scene read the new values.
         ObscuredPrefs.Save();
-        LoadManager.Instance.LoadScene();
+        LoadManager.Instance.LoadScene("LoadScene", 250);
     }
 
     void Lessons()
@@ -228,7 +228,7 @@ public class MainController : MonoBehaviour
         ObscuredPrefs.SetInt("lastSelectedMainScreen", (int)MenuScrollController.CurrentScreen.Map);
         ObscuredPrefs.SetString("sceneToLoad", "LessonsScene");
         ObscuredPrefs.Save();
-        LoadManager.Instance.LoadScene();
+        LoadManager.Instance.LoadScene("LoadScene", 250);
     }
 
     void Tutorial()
@@ -243,7 +243,7 @@ public class MainController : MonoBehaviour
         // even if it is left unfinished.
         ObscuredPrefs.SetBool("tutorialDone", true);
         ObscuredPrefs.Save();
-        LoadManager.Instance.LoadScene();
+        LoadManager.Instance.LoadScene("LoadScene", 250);
     }
 
     void Guildmaster()
@@ -260,7 +260,7 @@ public class MainController : MonoBehaviour
         {
 			AudioController.Stop("theme", 1);
         }
-        LoadManager.Instance.LoadScene();
+        LoadManager.Instance.LoadScene("LoadScene", 250);
     }
 
     void Hideout()
@@ -275,7 +275,7 @@ public class MainController : MonoBehaviour
         {
 			AudioController.Stop("theme", 1);
         }
-        LoadManager.Instance.LoadScene();
+        LoadManager.Instance.LoadScene("LoadScene", 250);
     }
 
     void Daily()

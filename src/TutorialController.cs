@@ -31,7 +31,9 @@ public class TutorialController : MonoBehaviour
 		Gold,
 		Chest,
 		Final,
-		all
+		all,
+		Intro,
+		Exit
 	}
 	#endregion
 

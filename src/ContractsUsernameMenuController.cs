@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ContractsUsernameMenuController : MonoBehaviour
+{
+    public bool usernameInputDone = false;
+
+    public void Setup(ContractsPlayUIController contractsPlayUIController)
+    {
+    }
+}

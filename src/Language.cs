@@ -1,0 +1,5 @@
+public enum Language
+{
+    English,
+    German
+}

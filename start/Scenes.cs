@@ -1,0 +1,66 @@
+// The start's scenes: what each of the game's scenes holds, built in code in place of the scene
+// files. Fields are wired by Wiring; only what it can't guess is said here.
+using System;
+using UnityEngine;
+
+namespace GameStart
+{
+	public static class Scenes
+	{
+		public const string First = "SplashScene";
+
+		public static void Register()
+		{
+			Wiring.RegisterData();
+			Wiring.PrefabTypes["LoadSaveMenuPrefab"] = new[] { typeof(LoadSaveMenuController) };
+			Wiring.PrefabTypes["PurchaseManagerPrefab"] = new[] { typeof(PurchaseManager) };
+			Wiring.PrefabTypes["SettingsMenuPrefab"] = new[] { typeof(SettingsMenuController) };
+			Wiring.PrefabTypes["statisticsMenuPrefab"] = new[] { typeof(StatisticsMenuController) };
+			Wiring.PrefabTypes["statisticsSingleItemPrefab"] = new[] { typeof(StatisticSingleItemController) };
+			Wiring.PrefabTypes["statisticsHeistItemPrefab"] = new[] { typeof(StatisticHeistItemController) };
+			Wiring.PrefabTypes["GPLoginMenuPrefab"] = new[] { typeof(LoginMenuController) };
+			Wiring.PrefabTypes["UsernameMenuPrefab"] = new[] { typeof(UsernameMenuController) };
+			Wiring.PrefabTypes["dailyResultMenuPrefab"] = new[] { typeof(DailyResultMenuController) };
+			Wiring.PrefabTypes["overlayPrefab"] = new[] { typeof(tk2dSlicedSprite) };
+
+			Engine.RegisterScene(First, Splash);
+			Engine.RegisterScene("IntroScene", () => Wiring.Root("Intro", typeof(IntroController)));
+			Engine.RegisterScene("LoadScene", () => Wiring.Root("Load", typeof(LoadController)));
+			Engine.RegisterScene("MainScene", MainMenu);
+		}
+
+		static void Camera(string name = "Main Camera")
+		{
+			var cam = new GameObject(name);
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+		}
+
+		// The first scene: the splash and the objects that stay across scenes.
+		static void Splash()
+		{
+			Camera();
+			Wiring.Root("Splash", typeof(SplashController));
+			foreach (var t in new[] {
+				typeof(LoadManager), typeof(HeistDataManager), typeof(EquipmentDataManager), typeof(EquipmentUpgradeManager),
+				typeof(ThiefDataManager), typeof(ChestDataManager), typeof(StatisticsManager), typeof(AndroidBackButtonController),
+				typeof(GameStateManager), typeof(ContractsManager), typeof(ReplayManager), typeof(TextureManager),
+				typeof(TreasureDataManager), typeof(StolenGoodsManager), typeof(CloudSaveManager), typeof(HighscoreAchievementManager) })
+			{
+				var go = Wiring.Root(t.Name, t);
+				if (t == typeof(LoadManager)) go.GetComponent<LoadManager>().overlay.gameObject.SetActive(false);
+			}
+		}
+
+		static void MainMenu()
+		{
+			Camera();
+			var main = Wiring.Root("MainMenu", typeof(MainController), typeof(MenuScrollController), typeof(DailyHeistController));
+			Wiring.Wire(main.GetComponent<MainController>().settingsButton.gameObject.AddComponent<BatTapAnim>(), main);
+			var scroll = main.GetComponent<MenuScrollController>().scrollArea;
+			var box = scroll.gameObject.AddComponent<BoxCollider>();
+			box.size = new Vector3(1080, 1920, 1);
+			scroll.transform.localPosition = new Vector3(0, 0, 10);
+		}
+	}
+}
