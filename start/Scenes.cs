@@ -27,6 +27,8 @@ namespace GameStart
 			Engine.RegisterScene("IntroScene", () => Wiring.Root("Intro", typeof(IntroController)));
 			Engine.RegisterScene("LoadScene", () => Wiring.Root("Load", typeof(LoadController)));
 			Engine.RegisterScene("MainScene", MainMenu);
+			GameScene.Register();
+			VaultScenes.Register();
 		}
 
 		static void Camera(string name = "Main Camera")
