@@ -8,7 +8,7 @@ public class AudioControllerMuteSwitch : MonoBehaviour {
 	void Awake () {
 
 		// The body is empty, so neither this check nor ToggleAudio has any effect.
-		if (!this.isMaster && CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool ("Sound")) {
+		if (!this.isMaster && CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetBool ("sound")) {
 		}
 
 	}

@@ -27,6 +27,8 @@ namespace GameStart
 			Engine.RegisterScene("IntroScene", () => Wiring.Root("Intro", typeof(IntroController)));
 			Engine.RegisterScene("LoadScene", () => Wiring.Root("Load", typeof(LoadController)));
 			Engine.RegisterScene("MainScene", MainMenu);
+			Wiring.ArraySizes["MapController.castleMenus"] = 4;
+			Engine.RegisterScene("MapScene", Map);
 			GameScene.Register();
 			VaultScenes.Register();
 		}
@@ -59,10 +61,17 @@ namespace GameStart
 			Camera();
 			var main = Wiring.Root("MainMenu", typeof(MainController), typeof(MenuScrollController), typeof(DailyHeistController));
 			Wiring.Wire(main.GetComponent<MainController>().settingsButton.gameObject.AddComponent<BatTapAnim>(), main);
-			var scroll = main.GetComponent<MenuScrollController>().scrollArea;
-			var box = scroll.gameObject.AddComponent<BoxCollider>();
-			box.size = new Vector3(1080, 1920, 1);
-			scroll.transform.localPosition = new Vector3(0, 0, 10);
+		}
+
+		static void Map()
+		{
+			Camera();
+			foreach (var castle in Wiring.Root("Map", typeof(MapController)).GetComponent<MapController>().castleMenus)
+			{
+				Wiring.Nest(castle, "playUI", "playButton");
+				Wiring.Nest(castle, "highscoreMenu", "highscoreText", "highscoreChestText");
+				Wiring.Nest(castle, "lockedMenu", "lockedText", "insiginaIcon");
+			}
 		}
 	}
 }

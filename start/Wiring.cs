@@ -62,9 +62,10 @@ namespace GameStart
 			}
 		}
 
-		static void Button(GameObject go)
+		// Scene buttons are tagged "button" (menus turn them off and on by it); a prefab's are not.
+		static void Button(GameObject go, bool scene = false)
 		{
-			go.tag = "button";
+			if (scene) go.tag = "button";
 			if (go.GetComponent<BoxCollider>() == null) go.AddComponent<BoxCollider>().size = new Vector3(140, 140, 1);
 		}
 
@@ -72,7 +73,7 @@ namespace GameStart
 		{
 			for (; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic && !f.IsNotSerialized && !f.IsDefined(typeof(HideInInspector))) || f.IsDefined(typeof(SerializeField)))
+					if ((f.IsPublic && !f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsDefined(typeof(HideInInspector))) || f.IsDefined(typeof(SerializeField)))
 						yield return f;
 		}
 
@@ -97,7 +98,7 @@ namespace GameStart
 					var et = ft.GetElementType();
 					ArraySizes.TryGetValue(c.GetType().Name + "." + f.Name, out var size);
 					var arr = Array.CreateInstance(et, size);
-					for (int i = 0; i < size; i++) arr.SetValue(Make(c, f.Name + i, et, root, ref n), i);
+					for (int i = 0; i < size; i++) arr.SetValue(Make(c, f.Name + i, et, root, ref n, false), i);
 					f.SetValue(c, arr);
 					continue;
 				}
@@ -111,14 +112,35 @@ namespace GameStart
 				if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
 					f.SetValue(c, Make(c, f.Name, ft, root, ref n));
 			}
+			// A button's own texts and icons ("mapText" of "mapButton") lie on the button.
+			var fields = InspectorFields(c.GetType()).ToList();
+			foreach (var b in fields.Where(f => f.FieldType == typeof(tk2dUIItem) && f.Name.EndsWith("Button") && f.Name.Length > 6))
+			{
+				var prefix = b.Name.Substring(0, b.Name.Length - 6);
+				var button = (Component)b.GetValue(c);
+				foreach (var f in fields)
+					if (f != b && f.Name.StartsWith(prefix) && f.GetValue(c) is Component part && part && part.transform.parent == c.transform && !(part is tk2dUIItem))
+					{
+						part.transform.parent = button.transform;
+						part.transform.localPosition = new Vector3(0, 0, -0.1f);
+					}
+			}
+		}
+
+		// Lays the objects of some fields under the object of another, as the scene files nest them.
+		public static void Nest(Component c, string parentField, params string[] fields)
+		{
+			var t = c.GetType();
+			Transform Of(string f) => t.GetField(f).GetValue(c) is GameObject g ? g.transform : ((Component)t.GetField(f).GetValue(c)).transform;
+			foreach (var f in fields) Of(f).parent = Of(parentField);
 		}
 
 		static string JsonName(string field) => (field.EndsWith("Json") ? field.Substring(0, field.Length - 4) : field) + ".json";
 
-		static object Make(Component owner, string name, Type t, GameObject root, ref int n)
+		static object Make(Component owner, string name, Type t, GameObject root, ref int n, bool shared = true)
 		{
 			// A game component the scene holds once is found, not made again.
-			if (IsGameType(t) && !t.IsAbstract)
+			if (shared && IsGameType(t) && !t.IsAbstract)
 			{
 				var found = root.GetComponentsInChildren<Component>(true).FirstOrDefault(t.IsInstanceOfType);
 				if (found != null) return found;
@@ -133,7 +155,13 @@ namespace GameStart
 			if (t == typeof(GameObject)) return go;
 			if (t == typeof(Transform)) return go.transform;
 			var comp = go.AddComponent(t);
-			if (comp is tk2dUIItem) Button(go);
+			if (comp is tk2dUIItem) Button(go, !prefabs.ContainsValue(root));
+			// A scroll area's touch surface lies behind what it scrolls, across the screen.
+			if (comp is tk2dUIScrollableArea)
+			{
+				go.AddComponent<BoxCollider>().size = new Vector3(1080, 1920, 1);
+				go.transform.position = new Vector3(0, 0, 10);
+			}
 			Wire(comp, root);
 			return comp;
 		}

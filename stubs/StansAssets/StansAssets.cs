@@ -124,6 +124,17 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
     public void ShowAchievementsUI() { AchievementsUIShown++; }
 }
 
+/// <summary>Saved games: snapshots by name, kept in memory.</summary>
+public class GooglePlaySavedGamesManager : SA.Common.Pattern.Singleton<GooglePlaySavedGamesManager>
+{
+    public readonly Dictionary<string, byte[]> Snapshots = new Dictionary<string, byte[]>();
+
+    public void CreateNewSnapshot(string name, string description, byte[] data)
+    {
+        Snapshots[name] = data;
+    }
+}
+
 public class AndroidDialog
 {
     /// <summary>The dialog opened last; Answer closes it with the player's choice.</summary>

@@ -257,7 +257,11 @@ namespace UnityEngine
         {
             Action build;
             if (!builders.TryGetValue(name, out build))
-                throw new InvalidOperationException("Scene '" + name + "' has no builder: register it with Engine.RegisterScene before loading it.");
+            {
+                // As Unity does with a scene that is not in the build: an error, and no load.
+                Debug.LogError("Scene '" + name + "' couldn't be loaded: the start builds no such scene.");
+                return;
+            }
             foreach (GameObject g in objects.ToArray())
                 if (!g.destroyed && !g.isAsset && g.sceneId != 0 && g.transform.p == null) DestroyNow(g);
             Compact();
