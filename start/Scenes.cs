@@ -21,6 +21,7 @@ namespace GameStart
 			Wiring.PrefabTypes["GPLoginMenuPrefab"] = new[] { typeof(LoginMenuController) };
 			Wiring.PrefabTypes["UsernameMenuPrefab"] = new[] { typeof(UsernameMenuController) };
 			Wiring.PrefabTypes["dailyResultMenuPrefab"] = new[] { typeof(DailyResultMenuController) };
+			Wiring.PrefabTypes["resultItemPrefab"] = new[] { typeof(ResultItemController) };
 			Wiring.PrefabTypes["overlayPrefab"] = new[] { typeof(tk2dSlicedSprite) };
 
 			Engine.RegisterScene(First, Splash);

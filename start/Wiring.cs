@@ -15,6 +15,9 @@ namespace GameStart
 		// Inspector arrays whose length the scene files would give.
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
 
+		// Fields the scripts set themselves, left empty as the scene files leave them.
+		public static readonly HashSet<string> Skip = new HashSet<string> { "ResultItemController.dailyResultMenuController" };
+
 		// Prefab fields: the component types of the prefab they name (besides what its fields need).
 		public static readonly Dictionary<string, Type[]> PrefabTypes = new Dictionary<string, Type[]>();
 
@@ -91,8 +94,17 @@ namespace GameStart
 				var cur = f.GetValue(c);
 				if (ft == typeof(string)) { if (cur == null) f.SetValue(c, ""); continue; }
 				if (cur is UnityEngine.Object o && o) continue;
+				if (Skip.Contains(c.GetType().Name + "." + f.Name)) continue;
+				if (cur is Array given && given.Rank == 1 && typeof(Component).IsAssignableFrom(ft.GetElementType()))
+				{
+					// An array the script sizes itself gets its elements.
+					for (int i = 0; i < given.Length; i++)
+						if (given.GetValue(i) == null) given.SetValue(Make(c, f.Name + i, ft.GetElementType(), root, ref n, false), i);
+					continue;
+				}
 				if (cur != null && !(cur is UnityEngine.Object)) { continue; }
 				if (ft == typeof(TextAsset)) { f.SetValue(c, Data(JsonName(f.Name))); continue; }
+				if (ft.IsArray && ft.GetArrayRank() != 1) continue; // Unity does not serialize these
 				if (ft.IsArray)
 				{
 					var et = ft.GetElementType();
