@@ -988,7 +988,7 @@ public class DeckCreator : MonoBehaviour {
 
             case "Door":
             case "NoiseTrap":
-            case "AlertTrap":
+            case "AlarmTrap":
             case "LightTrap":
                 amountOfObstaclesOnBoard++;
                 break;

@@ -1,4 +1,9 @@
+using SA.Common.Pattern;
 using UnityEngine;
+
+/// <summary>
+/// Hands scores and achievements on to Google Play; a score signs the player in first when needed.
+/// </summary>
 
 public class HighscoreAchievementManager : MonoBehaviour
 {
@@ -42,11 +47,23 @@ public class HighscoreAchievementManager : MonoBehaviour
         }
     }
 
+    // The same boards the trophy menu loads (TrophyController), in ScoreType order.
+    static readonly string[] leaderBoardIDs = { "YOUR_LEADERBOARD_ID_BLACKMANOR", "YOUR_LEADERBOARD_ID_CASTLEWOLFSKULL", "YOUR_LEADERBOARD_ID_CASTLEOWLCLAW", "YOUR_LEADERBOARD_ID_CASTLEREDEYE" };
+
     public void ReportAchievement(AchievementType achievementType)
     {
+        if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
+        {
+            Singleton<GooglePlayManager>.Instance.UnlockAchievement(achievementType.ToString());
+        }
     }
 
     public void SubmitScore(long score, ScoreType scoreType)
     {
+        if (GooglePlayConnection.State != GPConnectionState.STATE_CONNECTED)
+        {
+            Singleton<GooglePlayConnection>.Instance.Connect();
+        }
+        Singleton<GooglePlayManager>.Instance.SubmitScoreById(leaderBoardIDs[(int)scoreType], score);
     }
 }

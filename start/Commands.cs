@@ -11,13 +11,16 @@ namespace GameStart
 {
 	public static class Commands
 	{
-		// Loads the first scene (or the one named) after registering the start's scenes.
+		// Loads the first scene after registering the start's scenes; when another is named, it is
+		// loaded once the first scene's objects that stay across scenes have started.
 		public static void Boot(string scene = null)
 		{
 			Engine.Reset();
 			Wiring.Reset();
+			Place = null;
 			Scenes.Register();
-			Engine.LoadScene(string.IsNullOrEmpty(scene) ? Scenes.First : scene);
+			Engine.LoadScene(Scenes.First);
+			if (!string.IsNullOrEmpty(scene) && scene != Scenes.First) { Engine.Frame(); Engine.LoadScene(scene); }
 			Engine.Run(1f);
 		}
 
@@ -129,11 +132,17 @@ namespace GameStart
 			var point = WorldPoint(target);
 			var hit = Hit(point);
 			var pos = Screen(point);
+			var before = new HashSet<string>(Show().Split('\n'));
 			Gesture("OnFingerDown", new FingerDownEvent { Selection = hit, Position = pos });
 			Engine.Run(1f);
 			Gesture("OnLongPress", new LongPressGesture { Selection = hit, Position = pos });
+			Engine.Frame();
+			// What appeared while the finger was down (icons, bubbles) goes before it lifts.
+			var seen = string.Join("\n", Show().Split('\n').Where(l => !before.Contains(l)));
+			// The release ends in a tap too, as the game's gesture set-up delivers it (the game drops the tap after a hold).
+			Gesture("OnTap", new TapGesture { Selection = hit, Position = pos });
 			Gesture("OnFingerUp", new FingerUpEvent { Selection = hit, Position = pos });
-			return "";
+			return seen;
 		}
 
 		static string Drag(string from, string to)
@@ -165,20 +174,25 @@ namespace GameStart
 			return "";
 		}
 
-		// What a player sees: the scene, its texts and its sprites, by path.
+		// Where a scene says an object lies, when its path does not tell (e.g. a board slot); set by the scene's builder.
+		public static Func<GameObject, string> Place;
+
+		// What a player sees: the scene, its texts and its sprites, by path (and place).
 		public static string Show()
 		{
 			var sb = new StringBuilder();
 			sb.AppendLine("scene: " + Engine.ActiveScene);
 			foreach (var go in Live())
 			{
+				var at = Place?.Invoke(go);
+				var path = (at != null ? at + ": " : "") + PathOf(go);
 				var text = go.GetComponent<tk2dTextMesh>();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(PathOf(go) + ": \"" + text.text.Replace("\n", "\\n") + "\"");
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
 				var sprite = go.GetComponent<tk2dBaseSprite>();
-				if (sprite != null && !string.IsNullOrEmpty(sprite.SpriteName)) sb.AppendLine(PathOf(go) + ": [" + sprite.SpriteName + "]");
+				if (sprite != null && !string.IsNullOrEmpty(sprite.SpriteName)) sb.AppendLine(path + ": [" + sprite.SpriteName + "]");
 				var button = go.GetComponent<tk2dUIItem>();
 				var box = go.GetComponent<BoxCollider>();
-				if (button != null && box != null && box.enabled) sb.AppendLine(PathOf(go) + ": (button)");
+				if (button != null && box != null && box.enabled) sb.AppendLine(path + ": (button)");
 			}
 			return sb.ToString();
 		}

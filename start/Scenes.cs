@@ -22,6 +22,7 @@ namespace GameStart
 			Wiring.PrefabTypes["UsernameMenuPrefab"] = new[] { typeof(UsernameMenuController) };
 			Wiring.PrefabTypes["dailyResultMenuPrefab"] = new[] { typeof(DailyResultMenuController) };
 			Wiring.PrefabTypes["resultItemPrefab"] = new[] { typeof(ResultItemController) };
+			Wiring.PrefabTypes["trophyMenuPrefab"] = new[] { typeof(TrophyController), typeof(AndroidHighscoreManager) };
 			Wiring.PrefabTypes["overlayPrefab"] = new[] { typeof(tk2dSlicedSprite) };
 
 			Engine.RegisterScene(First, Splash);
