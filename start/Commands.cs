@@ -159,10 +159,11 @@ namespace GameStart
 			{
 				var p = Vector3.Lerp(pa, pb, i / (float)steps);
 				var phase = i == 0 ? ContinuousGesturePhase.Started : i == steps ? ContinuousGesturePhase.Ended : ContinuousGesturePhase.Updated;
-				Gesture("OnDrag", new DragGesture { Selection = hit, Position = Screen(p), Phase = phase });
+				// Once the drag is under way its selection is what lies under the finger.
+				Gesture("OnDrag", new DragGesture { Selection = i == 0 ? hit : Hit(p), Position = Screen(p), Phase = phase });
 				Engine.Frame();
 			}
-			Gesture("OnFingerUp", new FingerUpEvent { Selection = hit, Position = Screen(pb) });
+			Gesture("OnFingerUp", new FingerUpEvent { Selection = Hit(pb), Position = Screen(pb) });
 			return "";
 		}
 
