@@ -27,7 +27,6 @@ namespace GameStart
 			Wiring.ArraySizes["AlertParticleController.sys"] = 1;
 			Wiring.ArraySizes["FireTrapParticleController.sys"] = 1;
 			Wiring.ArraySizes["ResultMenuController.slots"] = 4;
-			Wiring.PrefabTypes["resultItemPrefab"] = new[] { typeof(ResultItemController) };
 			var result = Wiring.Prefab("ResultMenu", typeof(ResultMenuController));
 			result.GetComponent<ResultMenuController>().rollAnim.gameObject.AddComponent<tk2dSprite>();
 			Engine.RegisterResource("ResultMenu", result);
@@ -49,9 +48,7 @@ namespace GameStart
 
 		static void Build()
 		{
-			var cam = new GameObject("Main Camera");
-			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			Scenes.Camera();
 			Pools();
 			var root = Wiring.Root("GameController", typeof(GameController), typeof(LayerManager), typeof(UIController), typeof(PreviewUIController),
 				typeof(CardIDManager), typeof(FloaterManager), typeof(InteractionController), typeof(InventoryController), typeof(DeckCreator),
@@ -59,8 +56,6 @@ namespace GameStart
 				typeof(ReplayController), typeof(AbilityController), typeof(AbilityPreviewUIController), typeof(PathUIController));
 			var gc = root.GetComponent<GameController>();
 			var ui = root.GetComponent<UIController>();
-			Unwire(gc, true, "resultMenuController");
-			Unwire(ui, true, "pauseMenuController");
 			ui.pauseButton.tag = "pauseButton";
 			ui.pauseButton.transform.localPosition = new Vector3(440, 1700, -1);
 			// The board: slots and the cards dealt onto them share one anchor.
@@ -126,7 +121,7 @@ namespace GameStart
 			var p = Wiring.Prefab(name, types.Take(animated ? 7 : 6).ToArray());
 			p.tag = "card";
 			p.AddComponent<BoxCollider>().size = new Vector3(SlotWidth - 20, SlotHeight - 20, 1);
-			foreach (var c in p.GetComponentsInChildren<MonoBehaviour>(true)) Unwire(c, false, typeof(GAFMovieClip), typeof(ParticleSystem), "staticCardImage", "cardPlayerUI");
+			foreach (var c in p.GetComponentsInChildren<MonoBehaviour>(true)) Unwire(c, typeof(GAFMovieClip), typeof(ParticleSystem), "staticCardImage", "cardPlayerUI");
 			var lights = Enumerable.Range(0, 8).Select(i => Child(p, (i < 4 ? "light" : "lightBorder") + (LightNames)(i % 4), typeof(tk2dSprite), typeof(CardLightFlicker)).GetComponent<tk2dSprite>()).ToList();
 			foreach (var f in new[] { "lightSprites", "lightBorderSprites" })
 				ui.GetField(f).SetValue(p.GetComponent(ui), lights.Skip(f == "lightSprites" ? 0 : 4).Take(4).ToList());
@@ -161,12 +156,12 @@ namespace GameStart
 		enum LightNames { Top, Bottom, Left, Right }
 
 		// Empties a component's fields of the given type (or name) and drops the children Wiring made for them.
-		static void Unwire(Component c, bool live, params object[] what)
+		static void Unwire(Component c, params object[] what)
 		{
 			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
 					if (what.Contains(f.FieldType) || what.Contains(f.Name))
-						if (f.GetValue(c) is Component v && v && (live || v.transform.parent == c.transform)) { f.SetValue(c, null); if (live) UnityEngine.Object.Destroy(v.gameObject); else v.transform.parent = null; }
+						if (f.GetValue(c) is Component v && v && v.transform.parent == c.transform) { f.SetValue(c, null); v.transform.parent = null; }
 		}
 
 		static GameObject Child(GameObject parent, string name, params Type[] types)

@@ -35,9 +35,9 @@ namespace GameStart
 			VaultScenes.Register();
 		}
 
-		static void Camera(string name = "Main Camera")
+		internal static void Camera()
 		{
-			var cam = new GameObject(name);
+			var cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
 		}

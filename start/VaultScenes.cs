@@ -19,19 +19,12 @@ namespace GameStart
 			card.tag = "card";
 			Wiring.Prefab("ShadowOilVault", typeof(ShadowOilVaultCard)).GetComponent<ShadowOilVaultCard>().icon.SetSprite("ShadowOil");
 			Engine.RegisterScene("VaultScene", Vault);
-			Engine.RegisterScene("BetaScene", () => { Camera(); Wiring.Root("Beta", typeof(BetaController), typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("beta"); });
-		}
-
-		static void Camera()
-		{
-			var cam = new GameObject("Main Camera");
-			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
+			Engine.RegisterScene("BetaScene", () => { Scenes.Camera(); Wiring.Root("Beta", typeof(BetaController), typeof(tk2dSprite)).GetComponent<tk2dSprite>().SetSprite("beta"); });
 		}
 
 		static void Vault()
 		{
-			Camera();
+			Scenes.Camera();
 			// The pool first, so that it is there when VaultController wakes.
 			var pool = new GameObject("Pool").AddComponent<SpawnPool>();
 			pool.AddPrefab(Wiring.Prefab("VaultCard").transform);

@@ -16,7 +16,7 @@ namespace GameStart
 		public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
 
 		// Fields the scripts set themselves, left empty as the scene files leave them.
-		public static readonly HashSet<string> Skip = new HashSet<string> { "ResultItemController.dailyResultMenuController", "TrophyController.mapController" };
+		public static readonly HashSet<string> Skip = new HashSet<string> { "ResultItemController.dailyResultMenuController", "TrophyController.mapController", "GameController.resultMenuController", "UIController.pauseMenuController" };
 
 		// Prefab fields: the component types of the prefab they name (besides what its fields need).
 		public static readonly Dictionary<string, Type[]> PrefabTypes = new Dictionary<string, Type[]>();
