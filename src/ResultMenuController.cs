@@ -724,7 +724,7 @@ public class ResultMenuController : MonoBehaviour
 				if (ObscuredPrefs.GetString("gameMode") == "normal") {
 						if (!string.IsNullOrEmpty(ObscuredPrefs.GetString("highscoreTable" + ObscuredPrefs.GetString("gameMode") + HeistDataManager.Instance.currentHeistID))) {
 								highscoreTable = JsonConvert.DeserializeObject<HighscoreTable>(ObscuredPrefs.GetString("highscoreTable" + ObscuredPrefs.GetString("gameMode") + HeistDataManager.Instance.currentHeistID));
-								highscoreTable.highscores.scores.Add(new Score(treasureScore, chestScore, equipmentIconString));
+								if (hasWon) highscoreTable.highscores.scores.Add(new Score(treasureScore, chestScore, equipmentIconString));
 								List<Score> scores = new List<Score>(highscoreTable.highscores.scores);
 								List<Score> newscores = new List<Score>();
 

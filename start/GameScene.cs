@@ -27,12 +27,38 @@ namespace GameStart
 			Wiring.ArraySizes["AlertParticleController.sys"] = 1;
 			Wiring.ArraySizes["FireTrapParticleController.sys"] = 1;
 			Wiring.ArraySizes["ResultMenuController.slots"] = 4;
-			var result = Wiring.Prefab("ResultMenu", typeof(ResultMenuController));
-			result.GetComponent<ResultMenuController>().rollAnim.gameObject.AddComponent<tk2dSprite>();
-			Engine.RegisterResource("ResultMenu", result);
+			Engine.RegisterResource("ResultMenu", ResultMenu());
+			// What a game loads again after its end has dropped it (a retry).
+			foreach (var name in new[] { "collectionCard", "collectionEquipmentCards" })
+				Engine.RegisterResource(name, Wiring.Prefab(name, typeof(tk2dSpriteCollectionData)).GetComponent<tk2dSpriteCollectionData>());
+			Engine.RegisterResource("StaticCardImage", Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)));
 			Engine.RegisterResource("UpgradeCompleteMenu", Wiring.Prefab("UpgradeCompleteMenu", typeof(UpgradeCompleteMenuController)));
 			Engine.RegisterScene("GameScene", Build);
 			Commands.Place = SlotOf;
+		}
+
+		// The result screen: the player's row, the roll and the scroll view nested as the menu shows
+		// them; its particles and diamond are prefabs it instantiates.
+		static GameObject ResultMenu()
+		{
+			Wiring.PrefabTypes["resultDiamondPrefab"] = new[] { typeof(Debris) };
+			Wiring.PrefabTypes["highscoreFloaterPrefab"] = new[] { typeof(HighscoreFloaterController) };
+			Wiring.PrefabTypes["GPLoginRequestMenuPrefab"] = new[] { typeof(LoginRequestMenuController) };
+			Wiring.Skip.Add("ResultMenuController.resultParticle");
+			Wiring.Skip.Add("ResultMenuController.resultParticleTop");
+			var result = Wiring.Prefab("ResultMenu", typeof(ResultMenuController));
+			var menu = result.GetComponent<ResultMenuController>();
+			menu.rollAnim.gameObject.AddComponent<tk2dSprite>();
+			menu.resultParticle = Wiring.Prefab("resultParticle", typeof(ParticleSystem), typeof(SortingLayerExposed));
+			menu.resultParticleTop = Wiring.Prefab("resultParticleTop", typeof(ParticleSystem), typeof(SortingLayerExposed));
+			var diamond = menu.resultDiamondPrefab.GetComponent<Debris>();
+			diamond.isResultDiamond = true;
+			diamond.body = diamond.gameObject.AddComponent<Rigidbody2D>();
+			Wiring.Nest(menu, "playerResultUI", "playerResultBg", "equipmentIcon0", "equipmentIcon1", "equipmentIcon2", "playerChestIcon", "playerChestText",
+				"playerTreasureIcon", "playerTreasureText", "playerText", "playerRankText");
+			Wiring.Nest(menu, "rollUI", "rollAnim");
+			Wiring.Nest(menu, "scrollUI", "content");
+			return result;
 		}
 
 		// The slot a board card lies on, for `show`.
@@ -71,8 +97,11 @@ namespace GameStart
 					slot.localPosition = new Vector3((x - 1) * SlotWidth, (1 - y) * SlotHeight, 0);
 					gc.slotTransforms[y * 3 + x] = slot;
 				}
-			// The hand, below the board.
-			var hand = root.GetComponent<InventoryController>().slots;
+			// The hand, below the board; its arm and hand are sprites.
+			var inventory = root.GetComponent<InventoryController>();
+			inventory.inventoryHand.gameObject.AddComponent<tk2dSprite>();
+			inventory.inventoryArm.gameObject.AddComponent<tk2dSprite>();
+			var hand = inventory.slots;
 			gc.inventorySlots = new Transform[3];
 			for (int i = 0; i < 3; i++)
 			{

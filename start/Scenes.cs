@@ -23,6 +23,8 @@ namespace GameStart
 			Wiring.PrefabTypes["dailyResultMenuPrefab"] = new[] { typeof(DailyResultMenuController) };
 			Wiring.PrefabTypes["resultItemPrefab"] = new[] { typeof(ResultItemController) };
 			Wiring.PrefabTypes["trophyMenuPrefab"] = new[] { typeof(TrophyController), typeof(AndroidHighscoreManager) };
+			Wiring.PrefabTypes["highscoreItemPrefab"] = new[] { typeof(TrophyItemController) };
+			Wiring.ArraySizes["TrophyItemController.equipmentIcons"] = 3;
 			Wiring.PrefabTypes["overlayPrefab"] = new[] { typeof(tk2dSlicedSprite) };
 
 			Engine.RegisterScene(First, Splash);
@@ -70,6 +72,10 @@ namespace GameStart
 			Camera();
 			foreach (var castle in Wiring.Root("Map", typeof(MapController)).GetComponent<MapController>().castleMenus)
 			{
+				// The trophy menu's reach buttons are sprites it colours.
+				var trophy = castle.trophyMenuPrefab.GetComponent<TrophyController>();
+				foreach (var b in new[] { trophy.friendsButton, trophy.globalButton })
+					if (b.GetComponent<tk2dSprite>() == null) b.gameObject.AddComponent<tk2dSprite>();
 				Wiring.Nest(castle, "playUI", "playButton");
 				Wiring.Nest(castle, "highscoreMenu", "highscoreText", "highscoreChestText");
 				Wiring.Nest(castle, "lockedMenu", "lockedText", "insiginaIcon");

@@ -121,7 +121,11 @@ public class GooglePlayManager : SA.Common.Pattern.Singleton<GooglePlayManager>
         if (ActionScoresListLoaded != null) ActionScoresListLoaded(new GooglePlayResult(GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED));
     }
 
-    public void ShowAchievementsUI() { AchievementsUIShown++; }
+    public void ShowAchievementsUI()
+    {
+        AchievementsUIShown++;
+        Console.WriteLine("[Achievements] unlocked: " + string.Join(", ", UnlockedAchievements));
+    }
 }
 
 /// <summary>Saved games: snapshots by name, kept in memory.</summary>

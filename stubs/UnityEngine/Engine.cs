@@ -13,6 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
         static List<GameObject> objects = new List<GameObject>();          // creation order, live and asset
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();  // creation order
+        static List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
         static List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
@@ -80,6 +81,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is Rigidbody2D) bodies.Add((Rigidbody2D)c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null) return;
             behaviours.Add(b);
@@ -301,6 +303,10 @@ namespace UnityEngine
                         if (!b.started && b.awoken && Runnable(b)) { b.started = true; any = true; Send(b, "Start"); }
                     if (!any) break;
                 }
+                // 2D physics: a body that is not kinematic moves by its velocity (no gravity, no collisions).
+                bodies.RemoveAll(r => r.destroyed || r.go.destroyed);
+                foreach (Rigidbody2D r in bodies)
+                    if (!r.isKinematic && !r.go.isAsset && r.go.activeInHierarchy) r.transform.position += (Vector3)(r.velocity * FrameTime);
                 foreach (MonoBehaviour b in behaviours.ToArray())
                     if (b.started && Runnable(b)) Send(b, "Update");
                 Coroutines.Resume();
@@ -359,6 +365,7 @@ namespace UnityEngine
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
+            bodies = new List<Rigidbody2D>();
             pendingAwake = new List<MonoBehaviour>();
             destroyQueue = new List<Object>();
             builders.Clear();
