@@ -8,5 +8,6 @@ public class HideoutThiefItemController : MonoBehaviour
 
     public void MoveCardToLayer(int layer)
     {
+        image.SortingOrder = layer;
     }
 }

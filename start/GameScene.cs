@@ -58,6 +58,8 @@ namespace GameStart
 			var ui = root.GetComponent<UIController>();
 			ui.pauseButton.tag = "pauseButton";
 			ui.pauseButton.transform.localPosition = new Vector3(440, 1700, -1);
+			// The table's side decorations are sprites the daily and contract modes change.
+			foreach (var deco in new[] { ui.tableDecoL, ui.tableDecoR }) deco.gameObject.AddComponent<tk2dSprite>();
 			// The board: slots and the cards dealt onto them share one anchor.
 			ui.cardSlotsAnchor.localPosition = ui.cardAnchor.localPosition = new Vector3(0, 1000, 0);
 			gc.CardsAnchor = ui.cardAnchor;

@@ -33,6 +33,7 @@ namespace GameStart
 			Engine.RegisterScene("MapScene", Map);
 			GameScene.Register();
 			VaultScenes.Register();
+			HideoutScene.Register();
 		}
 
 		internal static void Camera()

@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Xunit;
+
+// The hideout's contracts, with the game's server stand-in hosted here on a free loopback port.
+public class HideoutTests : IDisposable
+{
+	readonly GameServer.Server server = new GameServer.Server();
+	readonly string url;
+
+	public HideoutTests()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		server.Start(port);
+		url = "http://127.0.0.1:" + port;
+	}
+
+	public void Dispose()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		server.Stop();
+	}
+
+	static Contract Slot(int i) => ContractsManager.Instance.currentContracts.contracts[i];
+
+	static string Name(int thief) => ThiefDataManager.Instance.thieves.thief[thief].name;
+
+	static int Need => int.Parse(Slot(0).unlockRequirement.Split(',')[0]);
+
+	// Past the main menu with 20 wins into the hideout; with `lack` given, holding that many fewer
+	// stolen goods from contract 0's heist than it needs.
+	static Session Hideout(string prefs = "", int lack = -1)
+	{
+		var s = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":20" + prefs + "}").Do("wait 25");
+		for (int i = 0; lack >= 0 && i < Need - lack; i++) StolenGoodsManager.Instance.Add(1, int.Parse(Slot(0).unlockRequirement.Split(',')[1]));
+		return s.Do("tap hideoutButton", "wait 5");
+	}
+
+	// Wins the contract being played with the given treasure and chest, as reaching the exit does.
+	static string Win(Session s, int gold, int chest)
+	{
+		var gc = GameController.Instance;
+		gc.chestCollected = true;
+		gc.gold = gold;
+		gc.chestScore = chest;
+		gc.StartCoroutine(gc.CoGameEnd(true));
+		return s.Do("wait 15").Show();
+	}
+
+	[Fact]
+	public void TheDaysThreeContractsAreBrowsedWithTheArrows()
+	{
+		var s = Hideout();
+		Assert.Equal(DateTime.Now.Date, Convert.ToDateTime(Slot(2).creationDate).Date);
+		var screen = s.Show();
+		for (int i = 0; i < 3; i++) Assert.Contains("thiefSlots" + i + "/" + Name(Slot(i).thiefID) + " / " + i + "/image: [thiefLocked]", screen);
+		Assert.Contains("lockDescText: \"Steal a total of " + Slot(0).unlockRequirement.Split(',')[0] + " stolen goods from", screen);
+		Assert.DoesNotContain("buttonLeft", screen);
+		s.Do("tap buttonRight", "tap buttonRight");
+		Assert.Contains("thiefDescText: \"" + LanguageManager.GetText("contract.desc." + Name(Slot(2).thiefID)), s.Show());
+		Assert.DoesNotContain("buttonRight", s.Show());
+		Assert.Equal(2, ObscuredPrefs.GetInt("lastSelectedContract"));
+	}
+
+	[Fact]
+	public void StolenGoodsFromTheNamedHeistUnlockAContractForADay()
+	{
+		var s = Hideout(lack: 1);
+		Assert.Contains("progressText: \"" + (Need - 1) + "/" + Need + "\"", s.Show());
+		Assert.DoesNotContain("unlockButton", s.Show());
+		s = Hideout(lack: 0).Do("tap unlockButton");
+		Assert.True(Slot(0).isUnlocked);
+		Assert.Equal(0, StolenGoodsManager.Instance.GetTotalAmountOfStolenGoods());
+		var screen = s.Show();
+		Assert.Contains("image: [thief" + Slot(0).thiefID + "]", screen);
+		Assert.Contains("timeLeftText: \"Time left:\\n23h 59m", screen);
+		// When the day is up the slot gets a new, locked contract.
+		Slot(0).endDate = DateTime.Now.AddSeconds(-1).ToString();
+		s.Do("tap buttonRight", "tap buttonLeft", "wait 2");
+		Assert.False(Slot(0).isUnlocked);
+		Assert.Contains("thiefSlots0/" + Name(Slot(0).thiefID) + " / 0/image: [thiefLocked]", s.Show());
+	}
+}
