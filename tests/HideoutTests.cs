@@ -56,6 +56,9 @@ public class HideoutTests : IDisposable
 		return s.Do("wait 15").Show();
 	}
 
+	static Session Again(Session s) =>
+		new Session(null, System.IO.File.ReadAllText(s.PrefsFile)).Do("wait 25", "tap hideoutButton", "wait 5", "tap playButton", "wait 10");
+
 	[Fact]
 	public void TheDaysThreeContractsAreBrowsedWithTheArrows()
 	{
@@ -88,5 +91,32 @@ public class HideoutTests : IDisposable
 		s.Do("tap buttonRight", "tap buttonLeft", "wait 2");
 		Assert.False(Slot(0).isUnlocked);
 		Assert.Contains("thiefSlots0/" + Name(Slot(0).thiefID) + " / 0/image: [thiefLocked]", s.Show());
+	}
+
+	// The first time a name is asked; then the contract plays with its thief, and a win is uploaded
+	// only when it beats the player's own score, and kept on the device when offline.
+	[Fact]
+	public void AnUnlockedContractPlaysWithItsThiefAndUploadsABetterWin()
+	{
+		Environment.SetEnvironmentVariable("GAME_SERVER", url);
+		var s = Hideout(lack: 0).Do("tap unlockButton", "tap playButton", "wait 2", "type textInput bob", "tap okButton", "wait 10");
+		Assert.Equal("bob", ObscuredPrefs.GetString("username"));
+		Assert.Equal("contract", ObscuredPrefs.GetString("gameMode"));
+		Assert.Equal(-2, HeistDataManager.Instance.currentHeistID);
+		Assert.Contains("seededDeck", ObscuredPrefs.GetString("contractDeck"));
+		var hand = ThiefDataManager.Instance.thieves.thief[Slot(0).thiefID].selectedEquipmentCards.Split(',')
+			.Select(id => "/" + EquipmentDataManager.Instance.equipment.equipmentCards[int.Parse(id)].name + " / ").ToList();
+		var screen = s.Show();
+		for (int i = 0; i < 3; i++) Assert.Contains(hand, h => screen.Contains("slots/hand" + i + h));
+		Assert.Contains("playerText: \"bob\"", Win(s, 20, 3));
+		var board = "/CardThief/contracts/getHighscores.php?year=" + DateTime.Now.Year + "&month=" + DateTime.Now.Month + "&day=" + DateTime.Now.Day + "&thiefid=" + Slot(0).thiefID;
+		string Board() { using (var http = new HttpClient()) return http.GetStringAsync(url + board).Result; }
+		Assert.Contains("\"score\":20,\"chest\":3", Board());
+		// Played again with the saved name: a worse win is not uploaded, an offline one kept.
+		Win(Again(s), 20, 2);
+		Assert.Contains("\"score\":20,\"chest\":3", Board());
+		Environment.SetEnvironmentVariable("GAME_SERVER", null);
+		Win(Again(s), 5, 1);
+		Assert.Contains("\"username\":\"bob\",\"score\":5,\"chest\":1", ObscuredPrefs.GetString("contractHighscoreBackup"));
 	}
 }
