@@ -14,9 +14,9 @@ namespace GameStart
 				"ContractsHighscoreMenuController.thiefSlots", "ContractsHighscoreMenuController.thiefNameTexts", "ContractsHighscoreMenuController.thiefimages",
 				"ContractsHighscoreMenuController.indicators", "ContractsHighscoreMenuController.masks" })
 				Wiring.ArraySizes[f] = 3;
-			// Set by the scripts: the spawned cards and the selected one.
-			Wiring.Skip.Add("ContractsSelectionUIController.currentThiefCards");
-			Wiring.Skip.Add("ContractsInfoUIController.currentInfoCard");
+			// Set by the scripts: the spawned cards, the selected one, the highscore menu's hideout.
+			foreach (var f in new[] { "ContractsSelectionUIController.currentThiefCards", "ContractsInfoUIController.currentInfoCard", "ContractsHighscoreMenuController.contractsMenuController" })
+				Wiring.Skip.Add(f);
 			// The rows' replay buttons are turned off and on with the contract screen's own.
 			Wiring.Prefab("contractsScoreItemPrefab", typeof(ContractsScoreItemController)).GetComponent<ContractsScoreItemController>().replayButton.tag = "contractUIButton";
 			Wiring.Prefab("ContractsHighscoreMenuPrefab", typeof(ContractsHighscoreMenuController)).GetComponent<ContractsHighscoreMenuController>().currentThiefCards = new int[3];

@@ -119,4 +119,33 @@ public class HideoutTests : IDisposable
 		Win(Again(s), 5, 1);
 		Assert.Contains("\"username\":\"bob\",\"score\":5,\"chest\":1", ObscuredPrefs.GetString("contractHighscoreBackup"));
 	}
+
+	// The summary of contract 0's board with the player's own row, the highscore menu by day and
+	// thief, and a replay started from one of its rows.
+	[Fact]
+	public async System.Threading.Tasks.Task ContractScoresShowTheSummaryTheDaysBoardsAndAReplay()
+	{
+		var d = DateTime.Now;
+		Environment.SetEnvironmentVariable("GAME_SERVER", url);
+		var s = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":20,\"ID\":\"1\",\"username\":\"abc\"}").Do("wait 25");
+		using (var http = new HttpClient())
+			foreach (var (id, name, score) in new[] { ("1", "abc", "12"), ("7", "zed", "20"), ("8", "amy", "5") })
+				(await http.PostAsync(url + "/CardThief/contracts/uploadContractScoreWithReplay.php", new FormUrlEncodedContent(new Dictionary<string, string> {
+					["userid"] = id, ["username"] = name, ["score"] = score, ["chest"] = "3", ["date"] = d.Year + "-" + d.Month + "-" + d.Day,
+					["thiefid"] = Slot(0).thiefID.ToString(), ["replay"] = "{}", ["equipmentCards"] = "0/1/2" }))).EnsureSuccessStatusCode();
+		var screen = s.Do("tap hideoutButton", "wait 5").Show();
+		Assert.Contains("Hideout/playersText: \"3 players\"", screen);
+		Assert.Contains("Hideout/contractsScoreItemPrefab(Clone)/playerText: \"zed\"", screen);
+		Assert.Contains("Hideout/rankText: \"You are better than 33% of all players.\"", screen);
+		screen = s.Do("tap highscoreButton", "wait 4").Show();
+		Assert.Contains("content/contractsScoreItemPrefab(Clone)/playerText: \"amy\"", screen);
+		Assert.Contains("contractsHighscoreUIController/contractsScoreItemPrefab(Clone)/rankText: \"2.\"", screen);
+		var yesterday = ContractsManager.Instance.GeneratePossibleContracts(d.AddDays(-1));
+		screen = s.Do("tap olderButton", "wait 2").Show();
+		Assert.Contains("thiefimages2: [thief" + yesterday[2] + "]", screen);
+		Assert.Contains("loadText: \"No scores yet.\"", screen);
+		s.Do("tap newerButton", "wait 2", "tap content/contractsScoreItemPrefab(Clone)/replayButton", "wait 5");
+		Assert.Equal("replay", ObscuredPrefs.GetString("gameMode"));
+		Assert.NotNull(ReplayManager.Instance.nextReplayToShow);
+	}
 }
