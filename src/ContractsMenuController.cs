@@ -17,5 +17,7 @@ public class ContractsMenuController : MonoBehaviour
     private void Start()
     {
         contractsSelectionUIController.Setup(true);
+        // The load overlay is hidden by each scene's own controller, as in the map and vault.
+        LoadManager.Instance.StartCoroutine(LoadManager.Instance.CoHideLoadOverlay(250));
     }
 }
