@@ -38,9 +38,9 @@ public class HideoutTests : IDisposable
 
 	// Past the main menu with 20 wins into the hideout; with `lack` given, holding that many fewer
 	// stolen goods from contract 0's heist than it needs.
-	static Session Hideout(string prefs = "", int lack = -1)
+	static Session Hideout(int lack = -1)
 	{
-		var s = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":20" + prefs + "}").Do("wait 25");
+		var s = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":20}").Do("wait 25");
 		for (int i = 0; lack >= 0 && i < Need - lack; i++) StolenGoodsManager.Instance.Add(1, int.Parse(Slot(0).unlockRequirement.Split(',')[1]));
 		return s.Do("tap hideoutButton", "wait 5");
 	}
