@@ -11,7 +11,7 @@ namespace GameStart
 		public static void Register()
 		{
 			foreach (var f in new[] { "ContractsSelectionUIController.thiefSlots", "ContractsInfoUIController.equipmentIcons", "ContractsScoreItemController.equipmentIcons",
-				"ContractsHighscoreMenuController.thiefSlots", "ContractsHighscoreMenuController.thiefNameTexts", "ContractsHighscoreMenuController.thiefimages",
+				"ContractsHighscoreMenuController.thiefNameTexts", "ContractsHighscoreMenuController.thiefimages",
 				"ContractsHighscoreMenuController.indicators", "ContractsHighscoreMenuController.masks" })
 				Wiring.ArraySizes[f] = 3;
 			// Set by the scripts: the spawned cards, the selected one, the highscore menu's hideout.
@@ -33,19 +33,16 @@ namespace GameStart
 			var root = Wiring.Root("Hideout", typeof(ContractsMenuController), typeof(ContractsSelectionUIController), typeof(ContractsInfoUIController),
 				typeof(ContractsScoreUIController), typeof(ContractsLayerManager), typeof(ContractsInteractionController));
 			var selection = root.GetComponent<ContractsSelectionUIController>();
-			for (int i = 0; i < 3; i++)
-			{
-				var name = new GameObject("thiefNameText" + i).AddComponent<tk2dTextMesh>();
-				name.transform.parent = selection.thiefSlots[i];
-				name.transform.localPosition = new Vector3(0, -250, 0);
-				selection.thiefNameTexts.Add(name);
-			}
-			// The cards lie side by side on the strip the info panel slides.
 			var info = root.GetComponent<ContractsInfoUIController>();
+			// The cards lie side by side on the strip the info panel slides, each with its name below.
 			for (int i = 0; i < 3; i++)
 			{
 				selection.thiefSlots[i].parent = info.thiefSlotUI;
 				selection.thiefSlots[i].localPosition = new Vector3((i - 1) * 600, 0, 0);
+				var name = new GameObject("thiefNameText" + i).AddComponent<tk2dTextMesh>();
+				name.transform.parent = selection.thiefSlots[i];
+				name.transform.localPosition = new Vector3(0, -250, 0);
+				selection.thiefNameTexts.Add(name);
 			}
 			info.thiefOverlay.AddComponent<tk2dSprite>();
 			info.contractsLockUIController.indicatorAnimation.gameObject.AddComponent<tk2dSprite>();
