@@ -103,7 +103,8 @@ public class HideoutTests : IDisposable
 		Assert.Equal("bob", ObscuredPrefs.GetString("username"));
 		Assert.Equal("contract", ObscuredPrefs.GetString("gameMode"));
 		Assert.Equal(-2, HeistDataManager.Instance.currentHeistID);
-		Assert.Contains("seededDeck", ObscuredPrefs.GetString("contractDeck"));
+		var deck = ObscuredPrefs.GetString("contractDeck");
+		Assert.Contains("seededDeck", deck);
 		var hand = ThiefDataManager.Instance.thieves.thief[Slot(0).thiefID].selectedEquipmentCards.Split(',')
 			.Select(id => "/" + EquipmentDataManager.Instance.equipment.equipmentCards[int.Parse(id)].name + " / ").ToList();
 		var screen = s.Show();
@@ -114,6 +115,7 @@ public class HideoutTests : IDisposable
 		Assert.Contains("\"score\":20,\"chest\":3", Board());
 		// Played again with the saved name: a worse win is not uploaded, an offline one kept.
 		Win(Again(s), 20, 2);
+		Assert.Equal(deck, ObscuredPrefs.GetString("contractDeck"));
 		Assert.Contains("\"score\":20,\"chest\":3", Board());
 		Environment.SetEnvironmentVariable("GAME_SERVER", null);
 		Win(Again(s), 5, 1);
