@@ -580,7 +580,7 @@ public class CardSelectionController : MonoBehaviour
     private bool CheckIfTutorialCanAdvance()
     {
         bool result = false;
-        if ((this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Intro && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Light && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Guards && this.tutorialController.tutorialStep == 12) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Equipment && this.tutorialController.tutorialStep == 7))
+        if ((this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.HowToMove && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Light && this.tutorialController.tutorialStep == 5) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Guards && this.tutorialController.tutorialStep == 12) || (this.tutorialController.tutorialLesson == TutorialController.TutorialLesson.Equipment && this.tutorialController.tutorialStep == 7))
         {
             result = true;
         }

@@ -2289,7 +2289,7 @@ void SpawnStaticCardPrefab()
 	{
 		bool canAdvance = false;
 
-		if((tutorialController.tutorialLesson == TutorialController.TutorialLesson.Intro && tutorialController.tutorialStep == 6) ||
+		if((tutorialController.tutorialLesson == TutorialController.TutorialLesson.HowToMove && tutorialController.tutorialStep == 6) ||
 				(tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && tutorialController.tutorialStep == 6) ||
 				(tutorialController.tutorialLesson == TutorialController.TutorialLesson.Sneak && tutorialController.tutorialStep == 3) ||
 				(tutorialController.tutorialLesson == TutorialController.TutorialLesson.Light && tutorialController.tutorialStep == 6) ||

@@ -625,9 +625,9 @@ public class InteractionController : MonoBehaviour {
                             if (tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && tutorialController.tutorialStep == 6) {
                                 tutorialController.RemoveTutorialBubbles ();
                             }
-                            if (tutorialController.tutorialLesson == TutorialController.TutorialLesson.Exit && tutorialController.tutorialStep == 5) {
+                            if (tutorialController.tutorialLesson == TutorialController.TutorialLesson.HowToMove && tutorialController.tutorialStep == 5) {
                                 tutorialController.RemoveTutorialBubbles ();
-                                // Moves the Exit lesson on from step 5 to 6 once the score is
+                                // Moves the HowToMove lesson on from step 5 to 6 once the score is
                                 // accepted.
                                 tutorialController.tutorialStep = 6;
                             }
@@ -714,7 +714,7 @@ public class InteractionController : MonoBehaviour {
 
         if (scoreInput) {
 
-            if (tutorialController.tutorialLesson == TutorialController.TutorialLesson.Exit && tutorialController.tutorialStep == 5 && GameController.Instance.selectedCards[GameController.Instance.selectedCards.Count - 1].cardType != Card.CardType.Exit ||
+            if (tutorialController.tutorialLesson == TutorialController.TutorialLesson.HowToMove && tutorialController.tutorialStep == 5 && GameController.Instance.selectedCards[GameController.Instance.selectedCards.Count - 1].cardType != Card.CardType.Exit ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && tutorialController.tutorialStep == 4) ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && tutorialController.tutorialStep == 5) ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.Sneak && tutorialController.tutorialStep == 2) ||
@@ -732,7 +732,7 @@ public class InteractionController : MonoBehaviour {
         }
         else {
 
-            if ((tutorialController.tutorialLesson == TutorialController.TutorialLesson.Exit && tutorialController.tutorialStep == 6) ||
+            if ((tutorialController.tutorialLesson == TutorialController.TutorialLesson.HowToMove && tutorialController.tutorialStep == 6) ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.multiplier && tutorialController.tutorialStep == 6) ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.Sneak && tutorialController.tutorialStep == 3) ||
                 (tutorialController.tutorialLesson == TutorialController.TutorialLesson.Hide && tutorialController.tutorialStep == 3) ||

@@ -31,9 +31,7 @@ public class TutorialController : MonoBehaviour
 		Gold,
 		Chest,
 		Final,
-		all,
-		Intro,
-		Exit
+		all
 	}
 	#endregion
 

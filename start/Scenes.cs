@@ -33,6 +33,7 @@ namespace GameStart
 			Engine.RegisterScene("MapScene", Map);
 			GameScene.Register();
 			VaultScenes.Register();
+			LessonsScene.Register();
 		}
 
 		internal static void Camera()
