@@ -34,7 +34,7 @@ public class TutorialTests
 	}
 
 	// J21: the list holds "all" and the ten lessons; a lesson played from it comes back to the list
-	// where it was scrolled to; Back goes to the main menu, keeping that place.
+	// where it was scrolled to; Back goes to the main menu, and the list opens again where it was left.
 	[Fact]
 	public void ALessonFromTheListComesBackToItAndBackKeepsTheScrollPlace()
 	{
@@ -45,8 +45,9 @@ public class TutorialTests
 		Taps(s.Do("tap lesson3", "wait 5"), 2, 3).Do("tap slot11", "tap slot00", "wait 2", "hold slot22", "wait 8");
 		Assert.Contains("scene: LessonsScene", s.Show());
 		Assert.Equal(1100, GameStart.Commands.Find("scrollContent").transform.localPosition.y);
-		s.Do("back", "wait 3");
-		Assert.Contains("scene: MainScene", s.Show());
-		Assert.Equal(1100, ObscuredPrefs.GetFloat("lessonsPosition"));
+		GameStart.Commands.Find("scrollContent").transform.localPosition = new Vector3(0, 1650, 0);
+		Assert.Contains("scene: MainScene", s.Do("tap backButton", "wait 3").Show());
+		s.Do("tap lessonsButton", "wait 3");
+		Assert.Equal(1650, GameStart.Commands.Find("scrollContent").transform.localPosition.y);
 	}
 }
