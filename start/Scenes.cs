@@ -36,6 +36,7 @@ namespace GameStart
 			GameScene.Register();
 			VaultScenes.Register();
 			HideoutScene.Register();
+			LessonsScene.Register();
 		}
 
 		internal static void Camera()
