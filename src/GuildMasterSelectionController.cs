@@ -207,7 +207,7 @@ public class GuildMasterSelectionController : MonoBehaviour
 		{
 			// A snapback of 0 (SnapContentObjToPosition) holds the strip still; 0.2 lets it ease
 			// again.
-			scrollUI.velocitySnapback = 0.2f;
+			scrollUI.snapBackVelocity = 0.2f;
 		}
 		else
 		{
@@ -220,7 +220,7 @@ public class GuildMasterSelectionController : MonoBehaviour
 	
 	public void SnapContentObjToPosition()
 	{
-		scrollUI.velocitySnapback = 0;
+		scrollUI.snapBackVelocity = 0;
 	}
 	
 	public void SnapcardsToNextPosition()

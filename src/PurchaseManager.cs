@@ -1,8 +1,15 @@
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
+/// <summary>
+/// The game's wrapper of the app store's full-version purchase. A paid answer writes "isUnlocked",
+/// which the guild master reads when it loads; either answer gives the buttons back that Buy took.
+/// </summary>
 public class PurchaseManager : MonoBehaviour
 {
     public static PurchaseManager Instance { get; private set; }
+
+    const string productID = "unlock";
 
     public string localizedPrice;
 
@@ -16,6 +23,7 @@ public class PurchaseManager : MonoBehaviour
 
         Instance = this;
         DontDestroyOnLoad(gameObject);
+        localizedPrice = AppStore.GetLocalizedPrice(productID);
     }
 
     void OnDestroy()
@@ -28,5 +36,16 @@ public class PurchaseManager : MonoBehaviour
 
     public void Unlock()
     {
+        AppStore.Purchase(productID, OnPurchase);
+    }
+
+    void OnPurchase(bool paid)
+    {
+        if (paid)
+        {
+            ObscuredPrefs.SetBool("isUnlocked", true);
+            ObscuredPrefs.Save();
+        }
+        UIUtility.ToggleButtons(true);
     }
 }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace GameStart
@@ -29,6 +30,8 @@ namespace GameStart
 		{
 			var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
 			if (parts.Length == 0) return "";
+			// A name with spaces is given in quotes: drag "RopeArrow / 1" selectionSlot.
+			if (line.Contains('"') && parts[0] != "type") parts = Regex.Matches(line, "\"([^\"]*)\"|\\S+").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Value).ToArray();
 			string result = "";
 			switch (parts[0])
 			{

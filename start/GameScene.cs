@@ -115,7 +115,7 @@ namespace GameStart
 
 		// A card: its parts wired by field, a collider and the tag the touches look for; the clips
 		// and particles the code spawns and hands it are left empty.
-		static GameObject Card(string name, Type ui, bool animated = true)
+		internal static GameObject Card(string name, Type ui, bool animated = true)
 		{
 			var types = new[] { typeof(Card), typeof(CardState), ui, typeof(CardIlluminationController), typeof(CardVisibilityController), typeof(CardValueController), typeof(CardAnimationController) };
 			var p = Wiring.Prefab(name, types.Take(animated ? 7 : 6).ToArray());
@@ -174,7 +174,7 @@ namespace GameStart
 		}
 
 		// An animation placeholder: a clip with the named sub-clips the code looks for.
-		static GameObject Clip(string name, params string[] subClips)
+		internal static GameObject Clip(string name, params string[] subClips)
 		{
 			var p = Wiring.Prefab(name, typeof(GAFMovieClip));
 			foreach (var s in subClips) Child(p, s, typeof(GAFMovieClip));

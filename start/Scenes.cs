@@ -32,6 +32,7 @@ namespace GameStart
 			Wiring.ArraySizes["MapController.castleMenus"] = 4;
 			Engine.RegisterScene("MapScene", Map);
 			GameScene.Register();
+			GuildMasterScene.Register();
 			VaultScenes.Register();
 		}
 

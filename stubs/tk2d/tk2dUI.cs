@@ -40,8 +40,19 @@ public class tk2dUIScrollableArea : MonoBehaviour
     public bool isSwipeScrollingInProgress;
     public float swipeCurrVelocity;
     public float snapBackVelocity;
+    Vector2 swipeFrom;
 
-    public float velocitySnapback { get { return snapBackVelocity; } set { snapBackVelocity = value; } }
+    /// <summary>A swipe that starts on the area's own surface moves what it holds sideways with the
+    /// finger; it is in progress until the finger lifts.</summary>
+    void OnDrag(DragGesture gesture)
+    {
+        if (gesture.Phase == ContinuousGesturePhase.Started) isSwipeScrollingInProgress = canScroll && gesture.Selection == gameObject;
+        else if (isSwipeScrollingInProgress)
+            foreach (Transform t in transform) t.position += new Vector3(gesture.Position.x - swipeFrom.x, 0, 0);
+        swipeFrom = gesture.Position;
+    }
+
+    void OnFingerUp(FingerUpEvent e) { isSwipeScrollingInProgress = false; }
 
     public void CalculateContentLength() { CalculateContentLength(0f); }
 
