@@ -81,6 +81,8 @@ namespace GameStart
 			foreach (var (c, kind) in new[] { (eq, "equipment"), (th, "thieves") })
 			{
 				c.scrollUI.transform.localPosition = new Vector3(0, 200, 10);
+				// Wide enough that a swipe may start on any card of the strip, on screen or not.
+				c.scrollUI.GetComponent<BoxCollider>().size = new Vector3(8000, 1920, 1);
 				c.contentObj.parent = c.scrollUI.transform;
 				c.contentObj.localPosition = new Vector3(-142, 200, -10);
 				c.contentObj.tag = kind + "Content";
@@ -152,6 +154,8 @@ namespace GameStart
 			Wiring.Wire(gmc, card);
 			Wiring.Nest(gmc, "unlockUI", "pack", "lockAnchor", "lockUI", "chainUI", "key0", "key1", "key2");
 			Wiring.Nest(gmc, "lockAnchor", "lockTop", "lockBottom");
+			gmc.chainSprites.Add(Add<tk2dSprite>(gmc.chainUI, "chain"));
+			gmc.chainShadowSprites.Add(Add<tk2dSprite>(gmc.chainUI, "chainShadow"));
 			var placeholder = Wiring.Prefab("GuildMasterCardPlaceholder", typeof(tk2dSprite), typeof(GuildMasterCardPlaceholder));
 			placeholder.GetComponent<GuildMasterCardPlaceholder>().sprite = placeholder.GetComponent<tk2dSprite>();
 			poolPrefabs = new[] { card, placeholder, Wiring.Prefab("insigniaIcon", typeof(tk2dSprite)), Wiring.Prefab("DropItem", typeof(DropItemController)) }
