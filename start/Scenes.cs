@@ -34,6 +34,7 @@ namespace GameStart
 			Wiring.ArraySizes["MapController.castleMenus"] = 4;
 			Engine.RegisterScene("MapScene", Map);
 			GameScene.Register();
+			GuildMasterScene.Register();
 			VaultScenes.Register();
 			HideoutScene.Register();
 			LessonsScene.Register();
