@@ -181,6 +181,13 @@ namespace GameStart
 			return p;
 		}
 
-		static GameObject Effect(string name, Type type) => type == null ? Clip(name) : Wiring.Prefab(name, typeof(GAFMovieClip), type);
+		// An effect: its animator beside it, its particles sorted by the layer-exposing helper.
+		static GameObject Effect(string name, Type type)
+		{
+			if (type == null) return Clip(name);
+			var p = Wiring.Prefab(name, typeof(GAFMovieClip), typeof(tk2dSpriteAnimator), type);
+			foreach (var ps in p.GetComponentsInChildren<ParticleSystem>(true)) ps.gameObject.AddComponent<SortingLayerExposed>();
+			return p;
+		}
 	}
 }

@@ -63,7 +63,12 @@ namespace UnityEngine
         // ---- components ----
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type) { return CreateComponent(type, true); }
+        // A particle system comes with its renderer, as in Unity.
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(ParticleSystem) && GetComponent<Renderer>() == null) CreateComponent(typeof(Renderer), true);
+            return CreateComponent(type, true);
+        }
 
         internal Component CreateComponent(Type type, bool enabled)
         {
