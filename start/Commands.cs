@@ -135,10 +135,11 @@ namespace GameStart
 			var before = new HashSet<string>(Show().Split('\n'));
 			Gesture("OnFingerDown", new FingerDownEvent { Selection = hit, Position = pos });
 			Engine.Run(1f);
+			var held = Show().Split('\n');
 			Gesture("OnLongPress", new LongPressGesture { Selection = hit, Position = pos });
 			Engine.Frame();
-			// What appeared while the finger was down (icons, bubbles) goes before it lifts.
-			var seen = string.Join("\n", Show().Split('\n').Where(l => !before.Contains(l)));
+			// What appeared while the finger was down (icons, then bubbles) goes before it lifts.
+			var seen = string.Join("\n", held.Concat(Show().Split('\n')).Distinct().Where(l => !before.Contains(l)));
 			// The release ends in a tap too, as the game's gesture set-up delivers it (the game drops the tap after a hold).
 			Gesture("OnTap", new TapGesture { Selection = hit, Position = pos });
 			Gesture("OnFingerUp", new FingerUpEvent { Selection = hit, Position = pos });

@@ -71,8 +71,11 @@ namespace GameStart
 					slot.localPosition = new Vector3((x - 1) * SlotWidth, (1 - y) * SlotHeight, 0);
 					gc.slotTransforms[y * 3 + x] = slot;
 				}
-			// The hand, below the board.
-			var hand = root.GetComponent<InventoryController>().slots;
+			// The hand, below the board; its arm's art is sprites.
+			var inventory = root.GetComponent<InventoryController>();
+			inventory.inventoryHand.gameObject.AddComponent<tk2dSprite>();
+			inventory.inventoryArm.gameObject.AddComponent<tk2dSprite>();
+			var hand = inventory.slots;
 			gc.inventorySlots = new Transform[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -90,8 +93,8 @@ namespace GameStart
 			Pool("GamePoolPrefab", "Pool", new[] {
 				Card("cardTemplate", typeof(CardUI)), Player(),
 				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Wiring.Prefab("diamond", typeof(Debris)), Wiring.Prefab("glas", typeof(Debris)),
-				Wiring.Prefab("chestLevelAnim", typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
-				Wiring.Prefab("tooltip", typeof(Tooltip), typeof(tk2dSpriteAnimator)), Bubble(),
+				Wiring.Prefab("chestLevelAnim", typeof(tk2dSprite), typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
+				Tip(), Bubble(),
 				Wiring.Prefab("floater", typeof(Floater)), Wiring.Prefab("GuardFloater", typeof(GuardFloaterController)),
 				Wiring.Prefab("stateIcon", typeof(tk2dSprite)), Wiring.Prefab("waterSplashAnim", typeof(waterSplashController)),
 				Wiring.Prefab("AlertParticle", typeof(AlertParticleController)), Wiring.Prefab("FireTrapParticle", typeof(FireTrapParticleController)),
@@ -139,6 +142,14 @@ namespace GameStart
 			own.hasAnimation = true;
 			own.cardState = p.GetComponent<CardState>();
 			anim.card = own;
+			return p;
+		}
+
+		// The card help icon, with its art's name.
+		static GameObject Tip()
+		{
+			var p = Wiring.Prefab("tooltip", typeof(Tooltip), typeof(tk2dSpriteAnimator));
+			p.GetComponent<Tooltip>().sprite.SetSprite("tooltip");
 			return p;
 		}
 
