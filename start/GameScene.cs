@@ -92,7 +92,7 @@ namespace GameStart
 		{
 			Pool("GamePoolPrefab", "Pool", new[] {
 				Card("cardTemplate", typeof(CardUI)), Player(),
-				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Wiring.Prefab("diamond", typeof(Debris)), Wiring.Prefab("glas", typeof(Debris)),
+				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Shard("diamond", true), Shard("glas", false),
 				Wiring.Prefab("chestLevelAnim", typeof(tk2dSprite), typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
 				Tip(), Bubble(),
 				Wiring.Prefab("floater", typeof(Floater)), Wiring.Prefab("GuardFloater", typeof(GuardFloaterController)),
@@ -142,6 +142,20 @@ namespace GameStart
 			own.hasAnimation = true;
 			own.cardState = p.GetComponent<CardState>();
 			anim.card = own;
+			// Its card's plain UI sorts a clip of its own, which the prefab gives it.
+			var ui = p.GetComponent<Card>().cardUI;
+			ui.SWF = Child(ui.gameObject, "SWF", typeof(GAFMovieClip)).GetComponent<GAFMovieClip>();
+			return p;
+		}
+
+		// A gem or glass shard: its body moves the shard itself.
+		static GameObject Shard(string name, bool gem)
+		{
+			var p = Wiring.Prefab(name, typeof(Debris));
+			var d = p.GetComponent<Debris>();
+			Unwire(d, "body");
+			d.body = p.AddComponent<Rigidbody2D>();
+			d.isGem = gem;
 			return p;
 		}
 

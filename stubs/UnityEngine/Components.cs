@@ -70,7 +70,7 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
     }
 
-    /// Stored values only; there is no physics simulation.
+    /// Forces change the velocity; each frame the engine moves a body that is not kinematic by it.
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }

@@ -14,6 +14,7 @@ namespace UnityEngine
         static List<GameObject> objects = new List<GameObject>();          // creation order, live and asset
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();  // creation order
         static List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
+        static List<Rigidbody2D> bodies = new List<Rigidbody2D>();
         static List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static int buildDepth;
@@ -80,6 +81,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is Rigidbody2D) bodies.Add((Rigidbody2D)c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null) return;
             behaviours.Add(b);
@@ -301,6 +303,10 @@ namespace UnityEngine
                         if (!b.started && b.awoken && Runnable(b)) { b.started = true; any = true; Send(b, "Start"); }
                     if (!any) break;
                 }
+                // Physics: a body that is not kinematic moves by its velocity.
+                bodies.RemoveAll(r => r.destroyed);
+                foreach (Rigidbody2D r in bodies)
+                    if (!r.isKinematic && !r.go.isAsset && r.go.activeInHierarchy) r.transform.position += (Vector3)(r.velocity * FrameTime);
                 foreach (MonoBehaviour b in behaviours.ToArray())
                     if (b.started && Runnable(b)) Send(b, "Update");
                 Coroutines.Resume();
@@ -360,6 +366,7 @@ namespace UnityEngine
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
             pendingAwake = new List<MonoBehaviour>();
+            bodies = new List<Rigidbody2D>();
             destroyQueue = new List<Object>();
             builders.Clear();
             resources.Clear();
