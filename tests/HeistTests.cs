@@ -9,12 +9,13 @@ public class HeistTests
 {
 	// A normal heist started as the map starts it: after the first run's splash and intro, heist 0
 	// with the hand's equipment chosen by index, loaded through LoadScene.
-	static Session Heist(int seed = 1, string equipment = "0,1,2")
+	static Session Heist(int seed = 1, string equipment = "0,1,2", bool shadowOil = false)
 	{
 		var s = new Session().Do("wait 25");
 		UnityEngine.Random.InitState(seed);
 		ObscuredPrefs.SetString("gameMode", "normal");
 		ObscuredPrefs.SetString("selectedEquipmentCards", equipment);
+		ObscuredPrefs.SetBool("shadowOilActive", shadowOil);
 		ObscuredPrefs.SetString("sceneToLoad", "GameScene");
 		HeistDataManager.Instance.currentHeistID = 0;
 		LoadManager.Instance.LoadScene("LoadScene", 250);
@@ -22,6 +23,15 @@ public class HeistTests
 	}
 
 	static GameController GC => GameController.Instance;
+
+	static Card At(int x, int y) => GC.cards[x, y];
+
+	// Empties the deck's piles, so the next deal brings the exit and the chest.
+	static void EmptyDeck()
+	{
+		var d = GC.deckCreator;
+		foreach (var pile in new[] { d.enemies, d.torches, d.obstacles, d.sneaks, d.hides, d.treasures }) pile.Clear();
+	}
 
 	// The board as `show` gives it: slot name to card type, e.g. "slot01" -> "Sneak".
 	static string On(Session s, string slot)
@@ -116,5 +126,103 @@ public class HeistTests
 		s.Do("hold slot00", "wait 8");
 		Assert.Contains("ResultMenu/resultText: \"You were caught!\"", s.Show());
 		Assert.False(ObscuredPrefs.GetBool("hasGameStatenormal0"));
+	}
+
+	// On seed 1's board (a lit Torch on slot12, a Warden 2 on slot11, Guards 2 and 3 on slot22 and
+	// slot10, a Treasure 2 on slot20), each of the twelve kinds dealt by index is dropped on a target.
+	[Fact]
+	public void EveryEquipmentKindTakesEffectOnItsTarget()
+	{
+		var s = Heist(1, "0,2,1").Do("drag hand0 slot12", "wait 4", "drag hand1 slot11", "wait 4", "drag hand2 slot20", "wait 4");
+		Assert.True(At(1, 2).cardState.exstinctByWaterArrow);
+		Assert.Contains("hand0/WaterArrow / 2/cardValueText: \"1\"", s.Show());
+		Assert.Contains("slot10: GameController/cardAnchor/Guard / 13/stateIconAnchor/stateIcon(Clone): [turnIcon]", s.Show());
+		Assert.Equal("Player", On(s, "slot20"));
+
+		s = Heist(1, "3,5,4").Do("drag hand0 slot00", "wait 4", "drag hand1 slot00", "wait 4");
+		int guard = At(2, 2).cardState.ID;
+		s.Do("drag hand2 slot22", "wait 4");
+		Assert.Equal(12, GC.stealth);
+		Assert.True(GC.cardPlayer.cardState.silentBootsActive);
+		Assert.DoesNotContain(GC.cards.Cast<Card>(), c => c.cardState.ID == guard);
+
+		Heist(1, "6,7,8").Do("drag hand0 slot22", "wait 4", "drag hand1 slot11", "wait 4", "drag hand2 slot20", "wait 4");
+		Assert.Equal(0, At(2, 2).cardState.amountOfLookingDirs);
+		Assert.Equal(1, At(1, 1).cardState.currentValue);
+		Assert.Equal(3, At(2, 0).cardState.currentValue);
+
+		Heist(1, "9,11,10").Do("drag hand0 slot00", "wait 4", "drag hand1 slot22", "wait 4", "drag hand2 slot20", "wait 4");
+		Assert.Equal(2, GC.cardMultiplier);
+		Assert.Equal(Card.CardType.Traitor, At(2, 2).cardType);
+		Assert.True(At(2, 0).cardState.hasClimbingGloves);
+		Assert.True(GC.canTap);
+	}
+
+	// Shadow oil comes from the vault into the deck; seed 7 deals it next to the thief. Taken into
+	// the hand and dropped on the thief, it turns stealth into gold.
+	[Fact]
+	public void ShadowOilFromTheDeckTurnsStealthIntoGold()
+	{
+		var s = Heist(7, "0", true).Do("tap slot02", "tap slot01", "hold slot12", "wait 6");
+		Assert.Contains("hand1/ShadowOil", s.Show());
+		s.Do("drag hand1 slot01", "wait 4");
+		Assert.Equal(9, GC.stealth);
+		Assert.Equal(3, GC.gold);
+	}
+
+	// A water arrow dropped on a card that is no light, or on the thief, goes back to the hand; a
+	// rope arrow dropped on a target flagged for it that proves stronger (Guard 3) fails and is lost.
+	[Fact]
+	public void EquipmentOnAWrongTargetGoesBackAndOnAStrongerOneFails()
+	{
+		var s = Heist(1, "0,1").Do("drag hand0 slot20", "wait 4", "drag hand0 slot00", "wait 4");
+		Assert.Contains("hand0/WaterArrow / 2/cardValueText: \"2\"", s.Show());
+		Assert.True(GC.canTap);
+		At(1, 0).cardState.isHighlighted = true;
+		s.Do("drag hand1 slot10");
+		Assert.Contains("floater(Clone)/text: \"Failed!\"", s.Show());
+		s.Do("wait 3");
+		Assert.DoesNotContain("hand1/", s.Show());
+		Assert.Equal("Guard", On(s, "slot10"));
+	}
+
+	[Fact]
+	public void HoldingACardShowsTheHelpIconThenItsDescription()
+	{
+		var s = Heist();
+		var seen = GameStart.Commands.Run("hold slot11");
+		Assert.Contains("tooltip(Clone)/sprite: [tooltip]", seen);
+		Assert.Contains("TextBubble(Clone)/text: \"A guard who carries a lantern", seen);
+		s.Do("wait 2");
+		Assert.DoesNotContain("TextBubble", s.Show());
+	}
+
+	// With the deck emptied, the next deal brings the exit (slot01) and the chest (slot00); the
+	// chest is taken on the way out only while the hand has room for it.
+	[Fact]
+	public void ReachingTheExitWinsWithOrWithoutTheChest()
+	{
+		foreach (var equipment in new[] { "3", "0,1,2" })
+		{
+			var s = Heist(1, equipment);
+			EmptyDeck();
+			s.Do("tap slot01", "tap slot11", "hold slot00", "wait 6", "tap slot00", "tap slot01", "hold slot11", "wait 10");
+			Assert.Contains(equipment == "3" ? "resultText: \"Heist successful!\"" : "resultText: \"You escaped without the chest.\"", s.Show());
+			Assert.Equal(equipment == "3", GC.chestCollected);
+			Assert.Equal(equipment == "3" ? "1" : "0", HeistDataManager.Instance.GetCurrentHeist().highscoreChest);
+			Assert.False(ObscuredPrefs.GetBool("hasGameStatenormal0"));
+		}
+	}
+
+	// Two cloaks lift stealth to 12; reaching the exit with 10 or more completes the cloak's first
+	// upgrade, announced by a banner.
+	[Fact]
+	public void ACompletedUpgradeIsAnnouncedInPlay()
+	{
+		var s = Heist(1, "3,3");
+		EmptyDeck();
+		s.Do("tap slot01", "tap slot11", "hold slot00", "wait 6", "drag hand0 slot11", "wait 4", "drag hand1 slot11", "wait 4", "tap slot12", "tap slot01", "hold slot11", "wait 2");
+		Assert.Contains("UpgradeCompleteMenu(Clone)/text: \"Cloak\\nUpgrade 1 complete\"", s.Show());
+		Assert.Equal("true", EquipmentDataManager.Instance.equipment.equipmentCards[3].upgrade[0].isCompleted);
 	}
 }
