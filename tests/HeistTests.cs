@@ -225,4 +225,39 @@ public class HeistTests
 		Assert.Contains("UpgradeCompleteMenu(Clone)/text: \"Cloak\\nUpgrade 1 complete\"", s.Show());
 		Assert.Equal("true", EquipmentDataManager.Instance.equipment.equipmentCards[3].upgrade[0].isCompleted);
 	}
+
+	// Seed 6: an Alarm trap on slot11 next to the thief, between a Guard 3 (slot10), a Sneak 2
+	// (slot01) and a Dog 2 (slot12). With stealth to spare it is disarmed; short of it, it alarms
+	// its neighbours.
+	[Fact]
+	public void ATrapIsDisarmedWithStealthToSpareElseItAlarmsItsNeighbours()
+	{
+		var s = Heist(6).Do("tap slot11");
+		Assert.Contains("floater(Clone)/text: \"Disarmed!\"", s.Show());
+		s.Do("tap slot21", "wait 2");
+		GC.stealth = GC.currentStealth = 3;
+		s.Do("tap slot11", "wait 2");
+		Assert.Equal(new[] { 4, 3, 3 }, new[] { At(1, 0), At(0, 1), At(1, 2) }.Select(c => c.cardState.currentValue));
+		Assert.True(GC.canTap);
+	}
+
+	// Out of stealth, the thief is caught where a guard sees him in the light (seed 1: the rope
+	// arrow swaps him onto the Warden's lit slot11, watched by the Guards on slot10 and slot21), and
+	// in the dark may shadow-step the unlit guard next to his path (seed 5: Guard on slot21).
+	[Fact]
+	public void OutOfStealthTheThiefIsSeenInTheLightAndShadowStepsInTheDark()
+	{
+		var s = Heist(1, "1");
+		GC.stealth = GC.currentStealth = 0;
+		s.Do("drag hand0 slot11", "wait 2");
+		Assert.Contains("floater(Clone)/text: \"Captured!\"", s.Show());
+		s.Do("wait 8");
+		Assert.Contains("ResultMenu/resultText: \"You were caught!\"", s.Show());
+
+		s = Heist(5);
+		GC.stealth = GC.currentStealth = 0;
+		s.Do("tap slot20", "wait 1");
+		Assert.Contains("TextBubble(Clone)/text: \"Out of stealth, but hidden in the shadows!\"", s.Show());
+		Assert.True(At(2, 1).cardState.isShadowStepped);
+	}
 }
