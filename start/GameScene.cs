@@ -31,6 +31,8 @@ namespace GameStart
 			result.GetComponent<ResultMenuController>().rollAnim.gameObject.AddComponent<tk2dSprite>();
 			Engine.RegisterResource("ResultMenu", result);
 			Engine.RegisterResource("UpgradeCompleteMenu", Wiring.Prefab("UpgradeCompleteMenu", typeof(UpgradeCompleteMenuController)));
+			// The hand's cards are the script's own empty array, not objects of the scene.
+			Wiring.Skip.Add("GameController.inventoryCards");
 			Engine.RegisterScene("GameScene", Build);
 			Commands.Place = SlotOf;
 		}

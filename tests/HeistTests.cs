@@ -104,13 +104,15 @@ public class HeistTests
 	[Fact]
 	public void ASavedHeistIsOfferedAtStartAndResumesTheSameBoard()
 	{
-		var s = Heist().Do("tap slot01", "tap slot11", "hold slot00", "wait 5");
+		// The noise arrow, used up on the Warden, leaves the hand a free slot.
+		var s = Heist().Do("drag hand2 slot11", "wait 4", "tap slot01", "tap slot11", "hold slot00", "wait 5");
 		var board = new[] { "slot00", "slot01", "slot11", "slot22" }.Select(x => On(s, x)).ToList();
 		var again = new Session(null, File.ReadAllText(s.PrefsFile)).Do("wait 25");
 		Assert.Contains("okButton: (button)", again.Show());
 		again.Do("tap okButton", "wait 10");
 		Assert.Equal(board, new[] { "slot00", "slot01", "slot11", "slot22" }.Select(x => On(again, x)).ToList());
 		Assert.Equal(2, GC.turn);
+		Assert.True(GC.canTap);
 		new Session(null, File.ReadAllText(again.PrefsFile)).Do("wait 25", "tap closeButton", "wait 5");
 		Assert.False(ObscuredPrefs.GetBool("hasGameStatenormal0"));
 	}
