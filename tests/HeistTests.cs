@@ -211,7 +211,7 @@ public class HeistTests
 			s.Do("tap slot01", "tap slot11", "hold slot00", "wait 6", "tap slot00", "tap slot01", "hold slot11", "wait 10");
 			Assert.Contains(equipment == "3" ? "resultText: \"Heist successful!\"" : "resultText: \"You escaped without the chest.\"", s.Show());
 			Assert.Equal(equipment == "3", GC.chestCollected);
-			Assert.Equal(equipment == "3" ? "1" : "0", HeistDataManager.Instance.GetCurrentHeist().highscoreChest);
+			Assert.Contains("\"highscoreChest\":\"" + (equipment == "3" ? 1 : 0) + "\"", ObscuredPrefs.GetString("heistData"));
 			Assert.False(ObscuredPrefs.GetBool("hasGameStatenormal0"));
 		}
 	}
