@@ -33,6 +33,8 @@ namespace GameStart
 				Engine.RegisterResource(name, Wiring.Prefab(name, typeof(tk2dSpriteCollectionData)).GetComponent<tk2dSpriteCollectionData>());
 			Engine.RegisterResource("StaticCardImage", Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)));
 			Engine.RegisterResource("UpgradeCompleteMenu", Wiring.Prefab("UpgradeCompleteMenu", typeof(UpgradeCompleteMenuController)));
+			// The hand's cards are the script's own empty array, not objects of the scene.
+			Wiring.Skip.Add("GameController.inventoryCards");
 			Engine.RegisterScene("GameScene", Build);
 			Commands.Place = SlotOf;
 		}
@@ -120,9 +122,9 @@ namespace GameStart
 		{
 			Pool("GamePoolPrefab", "Pool", new[] {
 				Card("cardTemplate", typeof(CardUI)), Player(),
-				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Wiring.Prefab("diamond", typeof(Debris)), Wiring.Prefab("glas", typeof(Debris)),
-				Wiring.Prefab("chestLevelAnim", typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
-				Wiring.Prefab("tooltip", typeof(Tooltip), typeof(tk2dSpriteAnimator)), Bubble(),
+				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Shard("diamond", true), Shard("glas", false),
+				Wiring.Prefab("chestLevelAnim", typeof(tk2dSprite), typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
+				Tip(), Bubble(),
 				Wiring.Prefab("floater", typeof(Floater)), Wiring.Prefab("GuardFloater", typeof(GuardFloaterController)),
 				Wiring.Prefab("stateIcon", typeof(tk2dSprite)), Wiring.Prefab("waterSplashAnim", typeof(waterSplashController)),
 				Wiring.Prefab("AlertParticle", typeof(AlertParticleController)), Wiring.Prefab("FireTrapParticle", typeof(FireTrapParticleController)),
@@ -170,6 +172,28 @@ namespace GameStart
 			own.hasAnimation = true;
 			own.cardState = p.GetComponent<CardState>();
 			anim.card = own;
+			// Its card's plain UI sorts a clip of its own, which the prefab gives it.
+			var ui = p.GetComponent<Card>().cardUI;
+			ui.SWF = Child(ui.gameObject, "SWF", typeof(GAFMovieClip)).GetComponent<GAFMovieClip>();
+			return p;
+		}
+
+		// A gem or glass shard: its body moves the shard itself.
+		static GameObject Shard(string name, bool gem)
+		{
+			var p = Wiring.Prefab(name, typeof(Debris));
+			var d = p.GetComponent<Debris>();
+			Unwire(d, "body");
+			d.body = p.AddComponent<Rigidbody2D>();
+			d.isGem = gem;
+			return p;
+		}
+
+		// The card help icon, with its art's name.
+		static GameObject Tip()
+		{
+			var p = Wiring.Prefab("tooltip", typeof(Tooltip), typeof(tk2dSpriteAnimator));
+			p.GetComponent<Tooltip>().sprite.SetSprite("tooltip");
 			return p;
 		}
 
@@ -212,6 +236,13 @@ namespace GameStart
 			return p;
 		}
 
-		static GameObject Effect(string name, Type type) => type == null ? Clip(name) : Wiring.Prefab(name, typeof(GAFMovieClip), type);
+		// An effect: its animator beside it, its particles sorted by the layer-exposing helper.
+		static GameObject Effect(string name, Type type)
+		{
+			if (type == null) return Clip(name);
+			var p = Wiring.Prefab(name, typeof(GAFMovieClip), typeof(tk2dSpriteAnimator), type);
+			foreach (var ps in p.GetComponentsInChildren<ParticleSystem>(true)) ps.gameObject.AddComponent<SortingLayerExposed>();
+			return p;
+		}
 	}
 }
