@@ -16,5 +16,6 @@ public class ResultItemController : MonoBehaviour
 
     public void SetupReplayButton(string replayID)
     {
+        replayButton.OnClick += () => dailyResultMenuController.StartCoroutine(dailyResultMenuController.CoStartReplay(replayID));
     }
 }

@@ -90,7 +90,7 @@ namespace GameStart
 			Pool("GamePoolPrefab", "Pool", new[] {
 				Card("cardTemplate", typeof(CardUI)), Player(),
 				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Wiring.Prefab("diamond", typeof(Debris)), Wiring.Prefab("glas", typeof(Debris)),
-				Wiring.Prefab("chestLevelAnim", typeof(tk2dSpriteAnimator)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
+				Wiring.Prefab("chestLevelAnim", typeof(tk2dSpriteAnimator), typeof(tk2dSprite)), Wiring.Prefab("endBird"), Wiring.Prefab("moveIcon", typeof(MoveIcon)),
 				Wiring.Prefab("tooltip", typeof(Tooltip), typeof(tk2dSpriteAnimator)), Bubble(),
 				Wiring.Prefab("floater", typeof(Floater)), Wiring.Prefab("GuardFloater", typeof(GuardFloaterController)),
 				Wiring.Prefab("stateIcon", typeof(tk2dSprite)), Wiring.Prefab("waterSplashAnim", typeof(waterSplashController)),

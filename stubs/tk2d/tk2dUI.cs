@@ -5,10 +5,12 @@ public class tk2dUIItem : MonoBehaviour
 {
     public GameObject sendMessageTarget;
     public string SendMessageOnClickMethodName = "";
+    public event System.Action OnClick;
 
-    /// <summary>A tap on the button: sends the click method to the target, with the item as argument.</summary>
+    /// <summary>A tap on the button: raises OnClick and sends the click method to the target, with the item as argument.</summary>
     public void SimulateClick()
     {
+        if (OnClick != null) OnClick();
         if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
             sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this);
     }
