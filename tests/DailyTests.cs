@@ -116,16 +116,24 @@ public class DailyTests : IDisposable
 	{
 		var today = DateTime.UtcNow;
 		using (var http = new HttpClient())
-			foreach (var (id, name, score) in new[] { ("1", "abc", "12"), ("7", "zed", "20") })
+			foreach (var (id, name, score, day) in new[] { ("1", "abc", "12", today), ("7", "zed", "20", today), ("7", "zed", "5", today.AddDays(-1)) })
 				(await http.PostAsync(url + "/CardThief/Daily/uploadDailyScoreWithReplay.php", new FormUrlEncodedContent(new Dictionary<string, string> {
 					["userid"] = id, ["username"] = name, ["score"] = score, ["chest"] = "3",
-					["date"] = today.Year + "-" + today.Month + "-" + today.Day, ["replay"] = "r" }))).EnsureSuccessStatusCode();
+					["date"] = day.Year + "-" + day.Month + "-" + day.Day, ["replay"] = "r" }))).EnsureSuccessStatusCode();
 		Environment.SetEnvironmentVariable("GAME_SERVER", url);
-		var screen = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":10,\"ID\":\"1\",\"username\":\"abc\",\"hasDoneDailyDeck\":1,\"fixedDailyTime\":\"" + today + "\"}")
-			.Do("wait 25", "tap dailyButton", "wait 5").Show();
+		var s = new Session(null, "{\"1.0\":1,\"tutorialDone\":1,\"totalWins\":10,\"ID\":\"1\",\"username\":\"abc\",\"hasDoneDailyDeck\":1,\"fixedDailyTime\":\"" + today + "\"}")
+			.Do("wait 25", "tap dailyButton", "wait 5");
+		var screen = s.Show();
 		Assert.Contains("content/resultItemPrefab(Clone)/playerText: \"zed\"", screen);
 		Assert.Contains("DailyResultMenu/playerScore/rankText: \"2.\"", screen);
 		Assert.Contains("DailyResultMenu/playerScore/scoreText: \"12\"", screen);
+
+		// Yesterday's board: zed's one row, no score of the player's own.
+		screen = s.Do("tap switchButton", "wait 3").Show();
+		Assert.Contains("switchButtonText: \"Today\"", screen);
+		Assert.Contains("content/resultItemPrefab(Clone)/scoreText: \"5\"", screen);
+		Assert.DoesNotContain("\"abc\"", screen);
+		Assert.Contains("DailyResultMenu/playerErrorText: \"You have no score yet.\"", screen);
 	}
 
 	[Fact]
