@@ -25,5 +25,6 @@ public class ResultItemController : MonoBehaviour
 
     public void SetupReplayButton(string replayID)
     {
+        replayButton.OnClick += () => dailyResultMenuController.StartCoroutine(dailyResultMenuController.CoStartReplay(replayID));
     }
 }
