@@ -117,9 +117,11 @@ namespace GameStart
 			}
 		}
 
-		// The three pools, each a prefab with the prefabs it spawns, named as the code spawns them.
+		// The three pools, each a prefab with the prefabs it spawns, named as the code spawns them; built
+		// once and kept, as assets are.
 		static void Pools()
 		{
+			if (Wiring.Has("GamePoolPrefab")) return;
 			Pool("GamePoolPrefab", "Pool", new[] {
 				Card("cardTemplate", typeof(CardUI)), Player(),
 				Wiring.Prefab("StaticCardImage", typeof(tk2dSprite)), Shard("diamond", true), Shard("glas", false),
@@ -231,6 +233,7 @@ namespace GameStart
 		// An animation placeholder: a clip with the named sub-clips the code looks for.
 		internal static GameObject Clip(string name, params string[] subClips)
 		{
+			if (Wiring.Has(name)) return Wiring.Prefab(name);
 			var p = Wiring.Prefab(name, typeof(GAFMovieClip));
 			foreach (var s in subClips) Child(p, s, typeof(GAFMovieClip));
 			return p;

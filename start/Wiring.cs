@@ -48,6 +48,8 @@ namespace GameStart
 			return p;
 		}
 
+		public static bool Has(string prefab) => prefabs.ContainsKey(prefab);
+
 		public static TextAsset Data(string file)
 		{
 			var path = Path.Combine(DataFolder, file);
