@@ -13,16 +13,7 @@ public class HideoutTests : IDisposable
 	readonly GameServer.Server server = new GameServer.Server();
 	readonly string url;
 
-	public HideoutTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_SERVER", null);
-		var free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		server.Start(port);
-		url = "http://127.0.0.1:" + port;
-	}
+	public HideoutTests() { url = DailyTests.Serve(server); }
 
 	public void Dispose()
 	{

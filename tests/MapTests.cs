@@ -12,15 +12,7 @@ public class MapTests : IDisposable
 	readonly GameServer.Server server = new GameServer.Server();
 	readonly string url;
 
-	public MapTests()
-	{
-		var free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		server.Start(port);
-		url = "http://127.0.0.1:" + port;
-	}
+	public MapTests() { url = DailyTests.Serve(server); }
 
 	public void Dispose()
 	{
