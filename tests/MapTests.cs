@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using CodeStage.AntiCheat.ObscuredTypes;
 using SA.Common.Pattern;
 using Xunit;
