@@ -56,6 +56,7 @@ public class ResultTests
 		s.Do("tap guildMasterButton");
 		Assert.Equal("GuildMasterScene", ObscuredPrefs.GetString("sceneToLoad"));
 		Assert.Equal(2, ObscuredPrefs.GetInt("lastGuildMasterMenu"));
+		Assert.Contains("Chests/chestInventorySlot1/Chest /0 /1/valueText: \"1\"", s.Do("wait 8").Show());
 	}
 
 	// Caught with stealth 1 by the Guard on slot10: the top ten is shown as it was and kept, the loss
