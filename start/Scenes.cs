@@ -68,6 +68,8 @@ namespace GameStart
 			Camera();
 			var main = Wiring.Root("MainMenu", typeof(MainController), typeof(MenuScrollController), typeof(DailyHeistController));
 			Wiring.Wire(main.GetComponent<MainController>().settingsButton.gameObject.AddComponent<BatTapAnim>(), main);
+			// The player's own row in the daily results has no replay button of its own.
+			main.GetComponent<DailyHeistController>().dailyResultMenuPrefab.GetComponent<DailyResultMenuController>().playerScore.replayButton.gameObject.SetActive(false);
 		}
 
 		static void Map()

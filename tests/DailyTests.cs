@@ -127,6 +127,7 @@ public class DailyTests : IDisposable
 		Assert.Contains("content/resultItemPrefab(Clone)/playerText: \"zed\"", screen);
 		Assert.Contains("DailyResultMenu/playerScore/rankText: \"2.\"", screen);
 		Assert.Contains("DailyResultMenu/playerScore/scoreText: \"12\"", screen);
+		Assert.DoesNotContain("DailyResultMenu/playerScore/replayButton", screen);
 
 		// Yesterday's board: zed's one row, no score of the player's own.
 		screen = s.Do("tap switchButton", "wait 3").Show();
