@@ -5,7 +5,6 @@
 // unlock or loot step go anywhere that is no button (`tap guildMaster`).
 using System;
 using System.Linq;
-using PathologicalGames;
 using UnityEngine;
 
 namespace GameStart
@@ -45,8 +44,7 @@ namespace GameStart
 		static void Build()
 		{
 			Scenes.Camera();
-			var pool = new GameObject("Pool").AddComponent<SpawnPool>();
-			foreach (var p in poolPrefabs) pool.AddPrefab(p.transform);
+			Scenes.Pool(poolPrefabs);
 			var root = new GameObject("GuildMasterContainter");
 			var gm = root.AddComponent<GuildMasterController>();
 			var shaker = gm.Shaker = Node(root.transform, "Shaker");

@@ -1,7 +1,6 @@
 // The start's HideoutScene: built in code in place of the scene file. The day's three contracts lie
 // in "thiefSlots0".."thiefSlots2" (the pooled "HideoutThiefItem"); the arrows are buttonLeft and
 // buttonRight, the lock panel's unlockButton unlocks, the play panel's playButton plays.
-using PathologicalGames;
 using UnityEngine;
 
 namespace GameStart
@@ -28,8 +27,7 @@ namespace GameStart
 		static void Build()
 		{
 			Scenes.Camera();
-			var pool = new GameObject("Pool").AddComponent<SpawnPool>();
-			pool.AddPrefab(Wiring.Prefab("HideoutThiefItem").transform);
+			Scenes.Pool(Wiring.Prefab("HideoutThiefItem"));
 			var root = Wiring.Root("Hideout", typeof(ContractsMenuController), typeof(ContractsSelectionUIController), typeof(ContractsInfoUIController),
 				typeof(ContractsScoreUIController), typeof(ContractsLayerManager), typeof(ContractsInteractionController));
 			var selection = root.GetComponent<ContractsSelectionUIController>();

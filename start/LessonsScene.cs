@@ -1,7 +1,6 @@
 // The start's LessonsScene: built in code in place of the scene file. The list's rows are spawned by
 // LessonsController; each row's place is marked by name so that `tap lessonAll` or `tap lesson0` ..
 // `tap lesson9` (in the list's order) touches that row's Play button.
-using PathologicalGames;
 using UnityEngine;
 
 namespace GameStart
@@ -19,7 +18,7 @@ namespace GameStart
 		static void Build()
 		{
 			Scenes.Camera();
-			new GameObject("Pool").AddComponent<SpawnPool>().AddPrefab(Wiring.Prefab("LessonItem").transform);
+			Scenes.Pool(Wiring.Prefab("LessonItem"));
 			var lessons = Wiring.Root("Lessons", typeof(LessonsController)).GetComponent<LessonsController>();
 			// The rows' places, as LessonsController.Start lays them out: 550 apart from y -500 down.
 			for (int i = -1; i < 10; i++)

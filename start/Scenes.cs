@@ -1,6 +1,7 @@
 // The start's scenes: what each of the game's scenes holds, built in code in place of the scene
 // files. Fields are wired by Wiring; only what it can't guess is said here.
 using System;
+using PathologicalGames;
 using UnityEngine;
 
 namespace GameStart
@@ -38,6 +39,13 @@ namespace GameStart
 			VaultScenes.Register();
 			HideoutScene.Register();
 			LessonsScene.Register();
+		}
+
+		// The scene's spawn pool "Pool", with the prefabs it spawns.
+		internal static void Pool(params GameObject[] prefabs)
+		{
+			var pool = new GameObject("Pool").AddComponent<SpawnPool>();
+			foreach (var p in prefabs) pool.AddPrefab(p.transform);
 		}
 
 		internal static void Camera()

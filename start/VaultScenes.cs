@@ -2,7 +2,6 @@
 // them; the start's scene argument does. The vault's treasure cards lie in a row at the bottom
 // ("VaultCard(Clone)", the value on its text); dragged up into the vault ("vaultAnker") one is fed.
 using System;
-using PathologicalGames;
 using UnityEngine;
 
 namespace GameStart
@@ -26,9 +25,7 @@ namespace GameStart
 		{
 			Scenes.Camera();
 			// The pool first, so that it is there when VaultController wakes.
-			var pool = new GameObject("Pool").AddComponent<SpawnPool>();
-			pool.AddPrefab(Wiring.Prefab("VaultCard").transform);
-			pool.AddPrefab(Wiring.Prefab("ShadowOilVault").transform);
+			Scenes.Pool(Wiring.Prefab("VaultCard"), Wiring.Prefab("ShadowOilVault"));
 			var vault = Wiring.Root("Vault", typeof(VaultController)).GetComponent<VaultController>();
 			vault.vaultAnker.transform.localPosition = new Vector3(0, 400, 0);
 			vault.cardAnker.parent = vault.vaultAnker.transform;
