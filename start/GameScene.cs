@@ -174,10 +174,25 @@ namespace GameStart
 			own.hasAnimation = true;
 			own.cardState = p.GetComponent<CardState>();
 			anim.card = own;
-			// Its card's plain UI sorts a clip of its own, which the prefab gives it.
+			// Its card's plain UI sorts a clip of its own, which the prefab gives it, and again each
+			// time the thief is spawned.
 			var ui = p.GetComponent<Card>().cardUI;
-			ui.SWF = Child(ui.gameObject, "SWF", typeof(GAFMovieClip)).GetComponent<GAFMovieClip>();
+			var clip = p.AddComponent<ThiefClip>();
+			clip.ui = ui;
+			clip.clip = ui.SWF = Child(ui.gameObject, "SWF", typeof(GAFMovieClip)).GetComponent<GAFMovieClip>();
 			return p;
+		}
+
+		// No pool spawned the thief's own clip, so none takes it back: the card UI lets go of it
+		// when the thief is despawned, and has it again when the thief is spawned.
+		class ThiefClip : MonoBehaviour
+		{
+			public CardUI ui;
+			public GAFMovieClip clip;
+
+			void OnDespawned() { ui.SWF = null; }
+
+			void OnSpawned() { ui.SWF = clip; }
 		}
 
 		// A gem or glass shard: its body moves the shard itself.

@@ -262,4 +262,19 @@ public class HeistTests
 		Assert.Contains("TextBubble(Clone)/text: \"Out of stealth, but hidden in the shadows!\"", s.Show());
 		Assert.True(At(2, 1).cardState.isShadowStepped);
 	}
+
+	// A restarted heist reuses the thief: dealt with seed 2 after the pause menu's restart, the rope
+	// arrow swaps him onto the Dog's lit slot01, where he is seen out of stealth.
+	[Fact]
+	public void AfterARestartTheThiefSeenOutOfStealthIsCaught()
+	{
+		var s = Heist(1, "1").Do("tap pauseButton", "tap restartButton");
+		UnityEngine.Random.InitState(2);
+		s.Do("wait 8");
+		GC.stealth = GC.currentStealth = 0;
+		s.Do("drag hand0 slot01", "wait 2");
+		Assert.Contains("floater(Clone)/text: \"Captured!\"", s.Show());
+		s.Do("wait 8");
+		Assert.Contains("ResultMenu/resultText: \"You were caught!\"", s.Show());
+	}
 }
