@@ -767,7 +767,7 @@ public class GameController : MonoBehaviour
 							replayCardData.isEnemyThatCanLook = "false";
 						}
 					
-						if(nextCard.cardType == Card.CardType.Door)
+						if(nextCard.cardState.hasLock)
 						{
 							replayCardData.currentLockpickDir = (int)nextCard.GetComponent<DoorBehavior>().currentLockpickDir;
 						}

@@ -179,7 +179,7 @@ public class ReplayController : MonoBehaviour
                         card.cardUI.UpdateCardLookingUI();
                         card.cardUI.cardAnimationController.UpdateEyes();
                     }
-                    if (card.cardType == Card.CardType.Door)
+                    if (card.cardState.hasLock)
                     {
                         card.GetComponent<DoorBehavior>().currentLockpickDir = (DoorBehavior.LockpickDir)data.currentLockpickDir;
                         card.cardUI.UpdateCardLockpickUI();

@@ -9,7 +9,7 @@ public class HeistTests
 {
 	// A normal heist started as the map starts it: after the first run's splash and intro, heist 0
 	// with the hand's equipment chosen by index, loaded through LoadScene.
-	static Session Heist(int seed = 1, string equipment = "0,1,2", bool shadowOil = false)
+	internal static Session Heist(int seed = 1, string equipment = "0,1,2", bool shadowOil = false)
 	{
 		var s = new Session().Do("wait 25");
 		UnityEngine.Random.InitState(seed);
@@ -27,7 +27,7 @@ public class HeistTests
 	static Card At(int x, int y) => GC.cards[x, y];
 
 	// Empties the deck's piles, so the next deal brings the exit and the chest.
-	static void EmptyDeck()
+	internal static void EmptyDeck()
 	{
 		var d = GC.deckCreator;
 		foreach (var pile in new[] { d.enemies, d.torches, d.obstacles, d.sneaks, d.hides, d.treasures }) pile.Clear();

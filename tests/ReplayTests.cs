@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Xunit;
 
 // A replay: recorded while a daily is won, uploaded with its score to the server stand-in and
@@ -51,5 +52,22 @@ public class ReplayTests : IDisposable
 		Assert.Equal(boards, seen);
 		Assert.Equal(gold, end);
 		Assert.Contains("scene: MainScene", again.Do("wait 10").Show());
+	}
+
+	// Seed 17, the deck emptied: the second deal lays the exit on slot02, lit, its lock on the side
+	// of slot01, from where the thief enters it. Its replay (whose own roll, seeded 2, would lay the
+	// lock elsewhere) walks in the same way, to the end.
+	[Fact]
+	public void AReplayEntersALockedExitFromItsLockSideAsTheHeistDid()
+	{
+		var s = HeistTests.Heist(17, "3");
+		HeistTests.EmptyDeck();
+		s.Do("tap slot01", "tap slot00", "hold slot12", "wait 6", "tap slot01", "tap slot02", "hold slot00", "wait 10");
+		Assert.Contains("resultText: \"You escaped without the chest.\"", s.Show());
+		ReplayManager.Instance.NextReplay(ReplayManager.Instance.GetCurrentReplay());
+		ObscuredPrefs.SetString("gameMode", "replay");
+		LoadManager.Instance.LoadScene("LoadScene", 250);
+		UnityEngine.Random.InitState(2);
+		Assert.Contains("scene: MainScene", s.Do("wait 40").Show());
 	}
 }
