@@ -100,7 +100,13 @@ namespace GameStart
 				status.unlockItems.Add(item);
 			}
 			for (int i = 0; i < 3; i++) status.upradeLamps.Add(Add<tk2dSprite>(status.upgradeUI.transform, "upgradeLamp" + i));
-			foreach (var b in new[] { status.unlockButtonUI, status.upgradeButtonUI }) b.boxCollider = b.button.GetComponent<BoxCollider>();
+			// The status panel switches its unlock and upgrade buttons itself; they are not among the
+			// buttons a menu turns off and hands back by their tag.
+			foreach (var b in new[] { status.unlockButtonUI, status.upgradeButtonUI })
+			{
+				b.boxCollider = b.button.GetComponent<BoxCollider>();
+				b.button.tag = "Untagged";
+			}
 			status.keyParticle = Wiring.Prefab("keyParticle", typeof(SortingLayerExposed));
 			status.packParticle = Wiring.Prefab("packParticle", typeof(SortingLayerExposed));
 			status.cardParticle = Wiring.Prefab("cardParticle", typeof(SortingLayerExposed));

@@ -94,6 +94,18 @@ public class GuildMasterTests
 		Assert.DoesNotContain("chestUnlockTimeText", again.Show());
 	}
 
+	// The refused purchase hands the scene's buttons back, but not the upgrade button the status
+	// panel switched off once the completed upgrade was taken.
+	[Fact]
+	public void ARefusedPurchaseLeavesTheUpgradeButtonAsTheStatusPanelSetIt()
+	{
+		var s = GuildMaster();
+		var cards = EquipmentDataManager.Instance.equipment.equipmentCards;
+		cards[0].upgrade[0].isCompleted = "true";
+		Reload(s).Do("tap upgradeButtonUI/button", "tap buyButton", "tap upgradeButtonUI/button");
+		Assert.Equal("3", cards[0].level);
+	}
+
 	[Fact]
 	public void AContractThiefsEquipmentIsEditedAndKeptOnTheThief()
 	{
