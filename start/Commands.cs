@@ -182,7 +182,8 @@ namespace GameStart
 		// Where a scene says an object lies, when its path does not tell (e.g. a board slot); set by the scene's builder.
 		public static Func<GameObject, string> Place;
 
-		// What a player sees: the scene, its texts and its sprites, by path (and place).
+		// What a player sees: the scene, its texts and its sprites, by path (and place); what is fully
+		// see-through is not seen.
 		public static string Show()
 		{
 			var sb = new StringBuilder();
@@ -192,9 +193,9 @@ namespace GameStart
 				var at = Place?.Invoke(go);
 				var path = (at != null ? at + ": " : "") + PathOf(go);
 				var text = go.GetComponent<tk2dTextMesh>();
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.AppendLine(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
+				if (text != null && text.enabled && text.color.a > 0 && !string.IsNullOrEmpty(text.text)) sb.AppendLine(path + ": \"" + text.text.Replace("\n", "\\n") + "\"");
 				var sprite = go.GetComponent<tk2dBaseSprite>();
-				if (sprite != null && !string.IsNullOrEmpty(sprite.SpriteName)) sb.AppendLine(path + ": [" + sprite.SpriteName + "]");
+				if (sprite != null && sprite.color.a > 0 && !string.IsNullOrEmpty(sprite.SpriteName)) sb.AppendLine(path + ": [" + sprite.SpriteName + "]");
 				var button = go.GetComponent<tk2dUIItem>();
 				var box = go.GetComponent<BoxCollider>();
 				if (button != null && box != null && box.enabled) sb.AppendLine(path + ": (button)");

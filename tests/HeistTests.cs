@@ -54,6 +54,8 @@ public class HeistTests
 		Assert.Contains("hand0/WaterArrow", screen);
 		Assert.Contains("hand1/RopeArrow", screen);
 		Assert.Contains("hand2/NoiseArrow", screen);
+		// Of the door's four lock icons only its lock side's is seen.
+		Assert.EndsWith("lookingDirIcons1: [lockpickIcon]", Assert.Single(screen.Split('\n'), l => l.StartsWith("slot02:") && l.Contains("lookingDirIcons")));
 	}
 
 	[Fact]
