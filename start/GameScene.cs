@@ -60,6 +60,10 @@ namespace GameStart
 				"playerTreasureIcon", "playerTreasureText", "playerText", "playerRankText");
 			Wiring.Nest(menu, "rollUI", "rollAnim");
 			Wiring.Nest(menu, "scrollUI", "content");
+			// Its score rows are its own, with no replay button: nothing on the result screen sets one
+			// up (the daily board's rows keep theirs).
+			menu.resultItemPrefab = Wiring.Prefab("resultMenuItemPrefab", typeof(ResultItemController));
+			menu.resultItemPrefab.GetComponent<ResultItemController>().replayButton.gameObject.SetActive(false);
 			return result;
 		}
 

@@ -46,7 +46,8 @@ public class ResultTests
 		Assert.Contains("playerResultUI/playerChestText: \"1\"", screen);
 		Assert.Contains("playerResultUI/equipmentIcon0: [equipmentCardIcon0]", screen);
 		Assert.Contains("playerResultUI/equipmentIcon1: [equipmentCardIcon2]", screen);
-		Assert.Contains("content/resultItemPrefab(Clone)/scoreText: \"4\"", screen);
+		Assert.Contains("content/resultMenuItemPrefab(Clone)/scoreText: \"4\"", screen);
+		Assert.DoesNotContain("replayButton", screen);
 		Assert.Matches("ResultMenu/slots0/Chest / [0-9]+/cardValueText: \"7\"", screen);
 		Assert.Contains("ResultMenu/slots1/", screen);
 		Assert.Contains("\"score\":4,\"chest\":1", ObscuredPrefs.GetString("highscoreTablenormal0"));
@@ -69,7 +70,7 @@ public class ResultTests
 		var screen = s.Do("tap slot10", "tap slot20", "hold slot00", "wait 12").Show();
 		Assert.Contains("ResultMenu/resultText: \"You were caught!\"", screen);
 		Assert.DoesNotContain("playerTreasureText", screen);
-		Assert.Equal("9", Assert.Single(screen.Split('\n').Where(l => l.Contains("resultItemPrefab(Clone)/scoreText"))).Split('"')[1]);
+		Assert.Equal("9", Assert.Single(screen.Split('\n').Where(l => l.Contains("resultMenuItemPrefab(Clone)/scoreText"))).Split('"')[1]);
 		Assert.Contains("\"score\":9", ObscuredPrefs.GetString("highscoreTablenormal0"));
 		Assert.DoesNotContain("\"score\":0", ObscuredPrefs.GetString("highscoreTablenormal0"));
 		screen = s.Do("tap playButton", "wait 10").Show();
