@@ -556,7 +556,7 @@ public class GameController : MonoBehaviour
 				nextCard.cardUI.UpdateCardLookingUI ();
 			}
 		
-			if (nextCard.cardType == Card.CardType.Door) {
+			if (nextCard.cardState.hasLock) {
 				nextCard.GetComponent<DoorBehavior>().currentLockpickDir = (DoorBehavior.LockpickDir)data.currentLockpickDir;
 				nextCard.cardUI.UpdateCardLockpickUI ();
 			}

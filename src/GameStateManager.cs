@@ -137,7 +137,7 @@ public class GameStateManager : MonoBehaviour {
                         cardData.isEnemyThatCanLook = "false";
                     }
 
-                    if (c.cardType == Card.CardType.Door) {
+                    if (c.cardState.hasLock) {
                         DoorBehavior dB = c.GetComponent<DoorBehavior>();
                         // The lockpick direction is stored as an int cast from its type, so that
                         // type's numbering must stay stable between saves.

@@ -119,6 +119,25 @@ public class HeistTests
 		Assert.False(ObscuredPrefs.GetBool("hasGameStatenormal0"));
 	}
 
+	// Seed 17, the deck emptied, the second deal seeded 3: the exit comes on slot02, its lock on the
+	// right. Resumed with a roll that would lay it elsewhere, the exit keeps that side, and the next
+	// turn saves it again.
+	[Fact]
+	public void ASavedHeistResumesTheExitWithItsLockOnTheSameSide()
+	{
+		var s = Heist(17, "3");
+		EmptyDeck();
+		s.Do("tap slot01", "tap slot00", "hold slot12");
+		UnityEngine.Random.InitState(3);
+		s.Do("wait 6");
+		Assert.Equal(DoorBehavior.LockpickDir.right, At(0, 2).GetComponent<DoorBehavior>().currentLockpickDir);
+		var again = new Session(null, File.ReadAllText(s.PrefsFile)).Do("wait 25", "tap okButton", "wait 10");
+		Assert.Equal(DoorBehavior.LockpickDir.right, At(0, 2).GetComponent<DoorBehavior>().currentLockpickDir);
+		again.Do("tap slot01", "tap slot11", "hold slot00", "wait 5");
+		Assert.Equal(3, GC.turn);
+		Assert.Equal(1, GameStateManager.Instance.gameState.cardData.Single(c => c.cardType == "Exit").currentLockpickDir);
+	}
+
 	// Stealth 1 left: the Guard on slot10 (value 2) catches the thief on the walk.
 	[Fact]
 	public void RunningOutOfStealthOnThePathGetsTheThiefCaught()
