@@ -121,8 +121,8 @@ public class AbilityPreviewUIController : MonoBehaviour {
     }
 
     /// <summary>
-    /// This clears the ability card and every highlighted board card. Each board slot must hold a
-    /// card object, because it is dereferenced without a null check.
+    /// This clears the ability card and every highlighted board card. Empty board slots are
+    /// skipped.
     /// </summary>
     public void ResetHighlights(Card abilityCard){
         abilityCard.cardState.isHighlighted = false;
@@ -135,7 +135,7 @@ public class AbilityPreviewUIController : MonoBehaviour {
         for (int x = 0; x < xSize; x++){
             for (int y = 0; y < ySize; y++){ 
                 Card card = cards[x,y];
-                if (card.cardState.isHighlighted){
+                if (card != null && card.cardState.isHighlighted){
                     card.cardState.isHighlighted = false;
                     card.TogglePreviewHighlight(false, "green");
                 }
