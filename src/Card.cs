@@ -482,10 +482,13 @@ public class Card : MonoBehaviour {
 
 	/// <summary>
 	/// Attaches the per-type behaviours and then the idle animation. Matching uses the raw string,
-	/// which is the same spelling as the enum names. Right after each AddComponent, GetComponent
-	/// returns that same instance, because the object holds only one component of that type.
+	/// which is the same spelling as the enum names. Each added behaviour is kept in a local and
+	/// configured through it, because a component of that type may still be pending destruction.
 	/// </summary>
 	public void SetupCard (Card cardToSetup, string cardType){
+		LookingBehavior lookingBehavior;
+		TurningBehavior turningBehavior;
+		AlertBehavior alertBehavior;
 		switch(cardType) {
 		case "Crow":
 			break;
@@ -504,51 +507,51 @@ public class Card : MonoBehaviour {
 		case "Guard":
 			// The card reference is assigned on the same line as AddComponent. Its Awake and
 			// OnEnable have already run by then, so they cannot rely on card.
-			cardToSetup.gameObject.AddComponent<LookingBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<LookingBehavior>().lookingType = LookingBehavior.LookingType.Guard;
-			cardToSetup.gameObject.AddComponent<TurningBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<TurningBehavior>().turningType = TurningBehavior.TurningType.Guard;
-			cardToSetup.gameObject.AddComponent<AlertBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<AlertBehavior>().alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
+			(lookingBehavior = cardToSetup.gameObject.AddComponent<LookingBehavior>()).card = cardToSetup;
+			lookingBehavior.lookingType = LookingBehavior.LookingType.Guard;
+			(turningBehavior = cardToSetup.gameObject.AddComponent<TurningBehavior>()).card = cardToSetup;
+			turningBehavior.turningType = TurningBehavior.TurningType.Guard;
+			(alertBehavior = cardToSetup.gameObject.AddComponent<AlertBehavior>()).card = cardToSetup;
+			alertBehavior.alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
 			cardToSetup.gameObject.AddComponent<FollowBehavior>();
 			break;
 		case "Overseer":
-			cardToSetup.gameObject.AddComponent<LookingBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<LookingBehavior>().lookingType = LookingBehavior.LookingType.Guard;
-			cardToSetup.gameObject.AddComponent<TurningBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<TurningBehavior>().turningType = TurningBehavior.TurningType.Guard;
-			cardToSetup.gameObject.AddComponent<AlertBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<AlertBehavior>().alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
+			(lookingBehavior = cardToSetup.gameObject.AddComponent<LookingBehavior>()).card = cardToSetup;
+			lookingBehavior.lookingType = LookingBehavior.LookingType.Guard;
+			(turningBehavior = cardToSetup.gameObject.AddComponent<TurningBehavior>()).card = cardToSetup;
+			turningBehavior.turningType = TurningBehavior.TurningType.Guard;
+			(alertBehavior = cardToSetup.gameObject.AddComponent<AlertBehavior>()).card = cardToSetup;
+			alertBehavior.alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
 			cardToSetup.gameObject.AddComponent<FollowBehavior>();
 			break;
 		case "Warden":
-			cardToSetup.gameObject.AddComponent<LookingBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<LookingBehavior>().lookingType = LookingBehavior.LookingType.Guard;
-			cardToSetup.gameObject.AddComponent<TurningBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<TurningBehavior>().turningType = TurningBehavior.TurningType.Guard;
-			cardToSetup.gameObject.AddComponent<AlertBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<AlertBehavior>().alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
+			(lookingBehavior = cardToSetup.gameObject.AddComponent<LookingBehavior>()).card = cardToSetup;
+			lookingBehavior.lookingType = LookingBehavior.LookingType.Guard;
+			(turningBehavior = cardToSetup.gameObject.AddComponent<TurningBehavior>()).card = cardToSetup;
+			turningBehavior.turningType = TurningBehavior.TurningType.Guard;
+			(alertBehavior = cardToSetup.gameObject.AddComponent<AlertBehavior>()).card = cardToSetup;
+			alertBehavior.alertBehaviorType = AlertBehavior.AlertBehaviorType.Guard;
 			cardToSetup.gameObject.AddComponent<IlluminationBehavior>().card = cardToSetup;
 			cardToSetup.gameObject.AddComponent<FollowBehavior>();
 			break;
 		case "Dog":
-			cardToSetup.gameObject.AddComponent<LookingBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<LookingBehavior>().lookingType = LookingBehavior.LookingType.Guard;
-			cardToSetup.gameObject.AddComponent<TurningBehavior>().card = cardToSetup;
+			(lookingBehavior = cardToSetup.gameObject.AddComponent<LookingBehavior>()).card = cardToSetup;
+			lookingBehavior.lookingType = LookingBehavior.LookingType.Guard;
+			(turningBehavior = cardToSetup.gameObject.AddComponent<TurningBehavior>()).card = cardToSetup;
 			// Dogs reuse the guard looking type but have their own turning and alert types.
-			cardToSetup.gameObject.GetComponent<TurningBehavior>().turningType = TurningBehavior.TurningType.Dog;
-			cardToSetup.gameObject.AddComponent<AlertBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<AlertBehavior>().alertBehaviorType = AlertBehavior.AlertBehaviorType.Dog;
+			turningBehavior.turningType = TurningBehavior.TurningType.Dog;
+			(alertBehavior = cardToSetup.gameObject.AddComponent<AlertBehavior>()).card = cardToSetup;
+			alertBehavior.alertBehaviorType = AlertBehavior.AlertBehaviorType.Dog;
 			cardToSetup.gameObject.AddComponent<DogBehavior>();
 			cardToSetup.gameObject.AddComponent<FollowBehavior>();
 			break;
 		case "Owl":
-			cardToSetup.gameObject.AddComponent<LookingBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<LookingBehavior>().lookingType = LookingBehavior.LookingType.Owl;
-			cardToSetup.gameObject.AddComponent<TurningBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<TurningBehavior>().turningType = TurningBehavior.TurningType.Owl;
-			cardToSetup.gameObject.AddComponent<AlertBehavior>().card = cardToSetup;
-			cardToSetup.gameObject.GetComponent<AlertBehavior>().alertBehaviorType = AlertBehavior.AlertBehaviorType.Owl;
+			(lookingBehavior = cardToSetup.gameObject.AddComponent<LookingBehavior>()).card = cardToSetup;
+			lookingBehavior.lookingType = LookingBehavior.LookingType.Owl;
+			(turningBehavior = cardToSetup.gameObject.AddComponent<TurningBehavior>()).card = cardToSetup;
+			turningBehavior.turningType = TurningBehavior.TurningType.Owl;
+			(alertBehavior = cardToSetup.gameObject.AddComponent<AlertBehavior>()).card = cardToSetup;
+			alertBehavior.alertBehaviorType = AlertBehavior.AlertBehaviorType.Owl;
 			cardToSetup.gameObject.AddComponent<FollowBehavior>();
 			break;
 		case "Chest":
