@@ -46,6 +46,7 @@ public class ChestDataManager : MonoBehaviour
         if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         Instance = this;
@@ -56,7 +57,10 @@ public class ChestDataManager : MonoBehaviour
 	
 	private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 	
 	private void Init()
