@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Newtonsoft.Json;
-using System.Text.RegularExpressions;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Linq;
@@ -60,9 +59,9 @@ public class ContractsHighscoreUIController : MonoBehaviour
 
 		if (www.error == null)
 		{
-			// Strips every whitespace run from the whole response, including spaces inside
-			// usernames and replay strings, so names are shown without their spaces.
-			string res = Regex.Replace(www.text, @"\s+", "");
+			// The response is parsed as sent, so spaces inside usernames and replay strings
+			// are kept.
+			string res = www.text;
 
 			contractData = JsonConvert.DeserializeObject<ContractDataObject>(res);
 

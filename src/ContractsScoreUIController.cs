@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 
 /// <summary>
@@ -137,9 +136,6 @@ public class ContractsScoreUIController : MonoBehaviour {
             if (www.error == null) {
                 string response = www.text;
 
-                // All whitespace is stripped before parsing, including any spaces inside usernames
-                // or replay strings.
-                response = Regex.Replace(response, @"\s+", String.Empty); 
                 contractData = Newtonsoft.Json.JsonConvert.DeserializeObject<ContractDataObject>(response);
 
                 int players = 0;

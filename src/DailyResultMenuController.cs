@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using HoloToolkit.Unity;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using GameCircleSDK;
@@ -161,7 +160,7 @@ public class DailyResultMenuController : MonoBehaviour {
 		
 		if(www.error == null)
 		{
-			string res = Regex.Replace(www.text, @"\s+", string.Empty);
+			string res = www.text.Trim();
 			if(res == "empty")
 			{
 				playerErrorText.SetText(LanguageManager.GetText("daily.player.empty"));

@@ -1347,8 +1347,7 @@ public class ResultMenuController : MonoBehaviour
 				yield return requestHighscores;
 
 				if (requestHighscores.error == null) {
-						// remove potential whitespace pls
-						string json = Regex.Replace(requestHighscores.text, @"\s+", string.Empty);
+						string json = requestHighscores.text;
 						ContractDataObject contractData = JsonConvert.DeserializeObject<ContractDataObject>(json);
 						
 						if (contractData.contractData.contractHighscores.Count > 0) {
