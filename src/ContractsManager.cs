@@ -144,10 +144,17 @@ public class ContractsManager : MonoBehaviour
             if (servertime.error == null)
             {
                 string responseString = Encoding.UTF8.GetString(servertime.bytes);
-                // The response must be exactly "ddMMyyyyHHmmss", or ParseExact throws and
-                // serverTime is never set.
-                System.DateTime date = System.DateTime.ParseExact(responseString, "ddMMyyyyHHmmss", null);
-                serverTime = date.ToLocalTime();
+                // The response must be exactly "ddMMyyyyHHmmss" after trimming, or device time
+                // is used instead.
+                System.DateTime date;
+                if (System.DateTime.TryParseExact(responseString.Trim(), "ddMMyyyyHHmmss", null, System.Globalization.DateTimeStyles.None, out date))
+                {
+                    serverTime = date.ToLocalTime();
+                }
+                else
+                {
+                    serverTime = System.DateTime.Now;
+                }
             }
             else
             {

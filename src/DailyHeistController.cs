@@ -84,7 +84,7 @@ public class DailyHeistController : MonoBehaviour {
 			if (servertime.error == null) {
 				bool createError = true;
 				
-				string item = System.Text.Encoding.UTF8.GetString (servertime.bytes);
+				string item = System.Text.Encoding.UTF8.GetString (servertime.bytes).Trim ();
 				if (item.Length != 0) {
 					char firstChar = item [0];
 					
