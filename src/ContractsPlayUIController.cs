@@ -125,9 +125,9 @@ public class ContractsPlayUIController : MonoBehaviour {
             usernameMenu.Setup(this);
         }
         else {
-            // Only the "button" group is re-enabled here, while "contractUIButton" stays disabled
-            // after a failed request.
+            // Both the "button" and "contractUIButton" groups are re-enabled after a failed request.
             UIUtility.ToggleButtons(true, "button");
+            UIUtility.ToggleButtons(true, "contractUIButton");
         }
 
         yield return null;

@@ -82,13 +82,16 @@ public class HideoutTests : IDisposable
 		Assert.Contains("thiefSlots0/" + Name(Slot(0).thiefID) + " / 0/image: [thiefLocked]", s.Show());
 	}
 
-	// The first time a name is asked; then the contract plays with its thief, and a win is uploaded
-	// only when it beats the player's own score, and kept on the device when offline.
+	// The first time a name is asked (offline none comes, and the contracts can still be browsed);
+	// then the contract plays with its thief, and a win is uploaded only when it beats the player's
+	// own score, and kept on the device when offline.
 	[Fact]
 	public void AnUnlockedContractPlaysWithItsThiefAndUploadsABetterWin()
 	{
+		var s = Hideout(lack: 0).Do("tap unlockButton", "tap playButton", "wait 2", "tap buttonRight");
+		Assert.Equal(1, ObscuredPrefs.GetInt("lastSelectedContract"));
 		Environment.SetEnvironmentVariable("GAME_SERVER", url);
-		var s = Hideout(lack: 0).Do("tap unlockButton", "tap playButton", "wait 2", "type textInput bob", "tap okButton", "wait 10");
+		s.Do("tap buttonLeft", "tap playButton", "wait 2", "type textInput bob", "tap okButton", "wait 10");
 		Assert.Equal("bob", ObscuredPrefs.GetString("username"));
 		Assert.Equal("contract", ObscuredPrefs.GetString("gameMode"));
 		Assert.Equal(-2, HeistDataManager.Instance.currentHeistID);
