@@ -253,10 +253,13 @@ public class DeckCreator : MonoBehaviour {
 
         sneaks = ShuffleList(sneaks);
 
-        // Unlike the loops above, this loop has no amount > 0 check.
+        // As in the loops above, entries with amount 0 are skipped.
         for (int i = 0; i < seededDeck.treasureCards.Count; i++)
         {
-          treasures.AddRange(GetStringForType(seededDeck.treasureCards[i].type, int.Parse(seededDeck.treasureCards[i].value), int.Parse(seededDeck.treasureCards[i].amount), true).Split(',').ToList());
+            if (int.Parse(seededDeck.treasureCards[i].amount) > 0)
+            {
+                treasures.AddRange(GetStringForType(seededDeck.treasureCards[i].type, int.Parse(seededDeck.treasureCards[i].value), int.Parse(seededDeck.treasureCards[i].amount), true).Split(',').ToList());
+            }
         }
 
         // Shadow oil is a one-run bonus. The flag is cleared and saved here so it is added to a
@@ -376,7 +379,7 @@ public class DeckCreator : MonoBehaviour {
                 for (int i = 0; i < treasureEntries.Count; i++)
                 {
                     Dictionary<string, object> current = treasureEntries[i] as Dictionary<string, object>;
-                    // Treasure entries are added with no amount check, as in the seeded builder.
+                    // Treasure entries are added with no amount check.
                     this.treasures.AddRange(GetStringForType((string)current["type"], int.Parse((string)current["value"]), int.Parse((string)current["amount"]), true).Split(',').ToList());
                 }
 
