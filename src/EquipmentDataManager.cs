@@ -12,11 +12,12 @@ public class EquipmentDataManager : MonoBehaviour {
 
 	void Start()
 	{
-		// The duplicate is destroyed, but execution continues and still takes over Instance and
+		// The duplicate is destroyed and stops here, so it neither takes over Instance nor
 		// runs Init.
 		if (Instance != null && Instance != this)
 		{
 			Destroy(gameObject); 
+			return;
 		}
 
 		Instance = this;
@@ -26,7 +27,8 @@ public class EquipmentDataManager : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+			Instance = null;
 	}
 		
 	void Init () {
