@@ -10,6 +10,7 @@ public class EquipmentUpgradeManager : MonoBehaviour {
         if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         Instance = this;
@@ -17,7 +18,8 @@ public class EquipmentUpgradeManager : MonoBehaviour {
     }
     void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+            Instance = null;
     }
 
 
