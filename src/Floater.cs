@@ -26,8 +26,8 @@ public class Floater : MonoBehaviour
         // Text size is measured before the string is committed, so the panels can be sized to fit
         // it.
         var textBox = (Bounds) text.GetEstimatedMeshBoundsForString(floaterText);
-        text.color = floaterTextColor;
-        bg.color = floaterColor;
+        text.color = new Color(((Color) floaterTextColor).r, ((Color) floaterTextColor).g, ((Color) floaterTextColor).b, 0f);
+        bg.color = new Color(((Color) floaterColor).r, ((Color) floaterColor).g, ((Color) floaterColor).b, 0f);
         text.text = floaterText;
         text.Commit();
         // Adds 200 to the next layer so the bubble draws above other sorted layers; shadow, panel
