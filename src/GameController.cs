@@ -920,7 +920,7 @@ public class GameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The player swaps places with a random card that is not the player, which may be an empty
+	/// The player swaps places with a random card that is neither the player nor an empty
 	/// slot. Lookers react to the moved card before the grid indexes are swapped.
 	/// </summary>
 	public IEnumerator CoShufflePosition()
@@ -928,7 +928,7 @@ public class GameController : MonoBehaviour
 		List<Card> cardsToPickFrom = new List<Card>();
 	
 		foreach(Card card in cards) {
-			if(card != cardPlayer) {
+			if(card != cardPlayer && card != empty) {
 				cardsToPickFrom.Add (card);
 			}
 		}
