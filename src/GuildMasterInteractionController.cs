@@ -282,7 +282,7 @@ public class GuildMasterInteractionController : MonoBehaviour
                         // was at z 3 its drag state is switched off.
                         if (draggedCard.transform.localPosition.y < GetCardSlotPosition() && firstDrag)
                         {
-                            draggedCard.transform.position = Vector3.Lerp(draggedCard.transform.position, new Vector3(draggedCard.transform.parent.localPosition.x, newPosition.y/*drag position y*/, draggedCard.transform.position.z), 17f * Time.deltaTime);
+                            draggedCard.transform.position = Vector3.Lerp(draggedCard.transform.position, new Vector3(draggedCard.transform.parent.position.x, newPosition.y/*drag position y*/, draggedCard.transform.position.z), 17f * Time.deltaTime);
                             if (draggedCard.transform.localPosition.z != Mathf.Abs(10))
                             {
                                 if(draggedCard.transform.localPosition.z == Mathf.Abs(3))

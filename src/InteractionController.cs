@@ -888,7 +888,7 @@ public class InteractionController : MonoBehaviour {
                         if (draggedCard.transform.localPosition.y < GetCardSlotPosition () && firstDrag) {
 
                             //Move card
-                            draggedCard.transform.position = Vector3.Lerp (draggedCard.transform.position, new Vector3 (draggedCard.transform.parent.localPosition.x, newPos.y, draggedCard.transform.position.z), 17f * Time.deltaTime);
+                            draggedCard.transform.position = Vector3.Lerp (draggedCard.transform.position, new Vector3 (draggedCard.transform.parent.position.x, newPos.y, draggedCard.transform.position.z), 17f * Time.deltaTime);
 
                             //Z position of the card stays the same as before
                             if (draggedCard.transform.localPosition.z != 10f) {
