@@ -16,6 +16,7 @@ public class HeistDataManager : MonoBehaviour {
 		if (Instance != null && Instance != this)
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		Instance = this;
@@ -25,7 +26,10 @@ public class HeistDataManager : MonoBehaviour {
 	}
 	void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 	}
 
 	void CheckInit(){
