@@ -21,6 +21,7 @@ public class LoadManager : MonoBehaviour
         if (Instance != null && Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         Instance = this;
@@ -29,7 +30,10 @@ public class LoadManager : MonoBehaviour
 	
 	private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this)
+        {
+            Instance = null;
+        }
     }
 
 	/// <summary>
