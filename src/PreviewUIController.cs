@@ -524,13 +524,6 @@ public class PreviewUIController : MonoBehaviour
 									}
 								}
 							}
-							if (ObscuredPrefs.GetString("gameMode") == "contract")
-							{
-								if (ContractsManager.Instance.currentContracts.contracts[ObscuredPrefs.GetInt("currentContractID")].thiefID == 10)
-								{
-									currentGold += GC.selectedCards[c].cardState.selectedValue;
-								}
-							}
 						}
 						else
 						{
