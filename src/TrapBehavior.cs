@@ -496,6 +496,8 @@ public class TrapBehavior : MonoBehaviour {
                 foreach (var cardID in cardsAlarmedByThisTrap)
                 {
                     var cardToAlert = GameController.Instance.cardIDManager.GetCardByID(cardID);
+                    cardToAlert.cardUI.RemoveStateIcon(CardUI.StateIcons.lightTrap);
+                    cardToAlert.cardState.isLightTrapped = false;
                     StartCoroutine(cardToAlert.illuminationController.CoToggleIllumination(false));
                 }
 
