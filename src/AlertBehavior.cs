@@ -235,11 +235,10 @@ public class AlertBehavior : MonoBehaviour{
             alertValueRaisedByCard.Remove(index);
         }
 
-        // This pops the most recently added follow target rather than searching for selectedCard's
-        // ID. Following stops once the list is empty.
+        // Removes selectedCard's follow target. Following stops once the list is empty.
         if (card.cardState.canFollow && card.cardState.shouldFollow){
             FollowBehavior followBehavior = GetComponent<FollowBehavior>();
-            followBehavior.cardToFollowIDs.RemoveAt(followBehavior.cardToFollowIDs.Count - 1);
+            followBehavior.cardToFollowIDs.Remove(selectedCard.cardState.ID);
             if (followBehavior.cardToFollowIDs.Count == 0){
                 card.cardState.shouldFollow = false;
             }

@@ -169,8 +169,8 @@ public class TurningBehavior : MonoBehaviour {
                         GameController.Instance.floaterManager.AddFloater("?", "purple", "black", new Vector3(card.transform.position.x,
                                                                                    card.transform.position.y + 185,
                                                                                     0), card.cardState.ID);
-                        // Follow targets are stacked, and CoUpdateSightDirAfterDeselect pops the
-                        // last one.
+                        // Follow targets are collected, and CoUpdateSightDirAfterDeselect removes
+                        // the deselected card's one.
                         if (card.cardState.canFollow)
                         {
                             card.cardState.shouldFollow = true;
@@ -317,8 +317,8 @@ public class TurningBehavior : MonoBehaviour {
         if (card.cardState.canFollow && card.cardState.shouldFollow)
         {
             var followBehavior = GetComponent<FollowBehavior>();
-            // Removes the most recently added follow target. Following stops once none remain.
-            followBehavior.cardToFollowIDs.RemoveAt(followBehavior.cardToFollowIDs.Count - 1);
+            // Removes the deselected card's follow target. Following stops once none remain.
+            followBehavior.cardToFollowIDs.Remove(cardToCheck.cardState.ID);
             if (followBehavior.cardToFollowIDs.Count == 0)
                 card.cardState.shouldFollow = false;
         }
