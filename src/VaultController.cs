@@ -280,6 +280,8 @@ public class VaultController : MonoBehaviour
 
     public IEnumerator MoveCardToOrgPosition(VaultCard card)
     {
+        float orgX = cardOrgX;
+        float orgY = cardOrgY;
         // A card that has passed the slot line, or went below it after a free drag, first goes
         // back to the slot line and only then drops to its row position. This keeps it above the
         // other cards until the layers are reset.
@@ -292,7 +294,7 @@ public class VaultController : MonoBehaviour
             yield return new WaitForSeconds(0.25f);
             ResetSortingLayer();
             card.transform.localPosition = new Vector3(card.transform.localPosition.x, card.transform.localPosition.y, -3);
-            HOTween.To(draggedCard.transform, 0.2f, "localPosition", new Vector3(cardOrgX, cardOrgY, -3), false, EaseType.EaseInSine, 0f);
+            HOTween.To(card.transform, 0.2f, "localPosition", new Vector3(orgX, orgY, -3), false, EaseType.EaseInSine, 0f);
         }
         else
         {
