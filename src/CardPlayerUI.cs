@@ -323,8 +323,8 @@ public class CardPlayerUI : MonoBehaviour, ICardUI {
 		Color32 colorWhite = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
 		Color colorWhiteTransform = colorWhite;
 
-		colorBlueTransform = new Color((float)colorBlueTransform.r, (float)colorBlueTransform.g, (float)colorBlueTransform.b, cardHighlight.color.a);
-		colorWhiteTransform = new Color((float)colorWhiteTransform.r, (float)colorWhiteTransform.g, (float)colorWhiteTransform.b, cardHighlight.color.a);
+		colorBlueTransform = new Color(colorBlueTransform.r, colorBlueTransform.g, colorBlueTransform.b, cardHighlight.color.a);
+		colorWhiteTransform = new Color(colorWhiteTransform.r, colorWhiteTransform.g, colorWhiteTransform.b, cardHighlight.color.a);
 
 		Color selectedColor = colorWhiteTransform;
 		
@@ -343,9 +343,9 @@ public class CardPlayerUI : MonoBehaviour, ICardUI {
 		// The highlight shows only when more than one card is selected. Otherwise it fades to
 		// transparent in the chosen colour.
 		if (GameController.Instance.selectedCards.Count > 1) {
-			HOTween.To(cardHighlight, 1f, "color", new Color((float)selectedColor.r, (float)selectedColor.g, (float)selectedColor.b, 1), false, EaseType.EaseOutSine, 0);
+			HOTween.To(cardHighlight, 1f, "color", new Color(selectedColor.r, selectedColor.g, selectedColor.b, 1), false, EaseType.EaseOutSine, 0);
 		} else {
-			HOTween.To(cardHighlight, 1f, "color", new Color((float)selectedColor.r, (float)selectedColor.g, (float)selectedColor.b, 0), false, EaseType.EaseOutSine, 0);
+			HOTween.To(cardHighlight, 1f, "color", new Color(selectedColor.r, selectedColor.g, selectedColor.b, 0), false, EaseType.EaseOutSine, 0);
 		}
 	}
 
@@ -389,10 +389,10 @@ public class CardPlayerUI : MonoBehaviour, ICardUI {
 		Color32 colorYellow = new Color32((byte)243, (byte)237, (byte)70, (byte)alpha); //F3ED46
 		Color colorYellowTransform = colorYellow;
 		
-		colorRedTransform = new Color((float)colorRedTransform.r, (float)colorRedTransform.g, (float)colorRedTransform.b, cardHighlight.color.a);
-		colorTranquilTealTransform = new Color((float)colorTranquilTealTransform.r, (float)colorTranquilTealTransform.g, (float)colorTranquilTealTransform.b, cardHighlight.color.a);
-		colorYellowTransform = new Color((float)colorYellowTransform.r, (float)colorYellowTransform.g, (float)colorYellowTransform.b, cardHighlight.color.a);
-		colorPurpleTransform = new Color((float)colorPurpleTransform.r,(float)colorPurpleTransform.g, (float)colorPurpleTransform.b, cardHighlight.color.a);
+		colorRedTransform = new Color(colorRedTransform.r, colorRedTransform.g, colorRedTransform.b, cardHighlight.color.a);
+		colorTranquilTealTransform = new Color(colorTranquilTealTransform.r, colorTranquilTealTransform.g, colorTranquilTealTransform.b, cardHighlight.color.a);
+		colorYellowTransform = new Color(colorYellowTransform.r, colorYellowTransform.g, colorYellowTransform.b, cardHighlight.color.a);
+		colorPurpleTransform = new Color(colorPurpleTransform.r,colorPurpleTransform.g, colorPurpleTransform.b, cardHighlight.color.a);
 
 		switch(colorType) {
 		case("green"):
@@ -407,9 +407,9 @@ public class CardPlayerUI : MonoBehaviour, ICardUI {
 		}
 
 		if (active) {
-			HOTween.To(cardHighlight, 1f, "color", new Color((float)cardHighlight.color.r, (float)cardHighlight.color.g, (float)cardHighlight.color.b, 0.5f), false, EaseType.EaseOutSine, 0);
+			HOTween.To(cardHighlight, 1f, "color", new Color(cardHighlight.color.r, cardHighlight.color.g, cardHighlight.color.b, 0.5f), false, EaseType.EaseOutSine, 0);
 		} else {
-			HOTween.To(cardHighlight, 1f, "color", new Color((float)cardHighlight.color.r, (float)cardHighlight.color.g, (float)cardHighlight.color.b, 0), false, EaseType.EaseOutSine, 0);
+			HOTween.To(cardHighlight, 1f, "color", new Color(cardHighlight.color.r, cardHighlight.color.g, cardHighlight.color.b, 0), false, EaseType.EaseOutSine, 0);
 		}
 	}
 

@@ -151,7 +151,7 @@ public class ContractsHighscoreUIController : MonoBehaviour
 
 	void CreateScoreItem(int index, int x, int y, bool isPlayer = false)
 	{
-		ContractsScoreItemController scoreItem = ((GameObject)Instantiate(contractsScoreItemPrefab)).GetComponent<ContractsScoreItemController>();
+		ContractsScoreItemController scoreItem = Instantiate(contractsScoreItemPrefab).GetComponent<ContractsScoreItemController>();
 
 		scoreItem.transform.parent = transform;
 

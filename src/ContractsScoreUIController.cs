@@ -92,7 +92,7 @@ public class ContractsScoreUIController : MonoBehaviour {
         scoreItems.Clear();
 
         Contract currentContract = ContractsManager.Instance.currentContracts.contracts[contractsMenuController.contractsInfoUIController.currentInfoCard.ID];
-        var thiefID = (int)currentContract.thiefID;
+        var thiefID = currentContract.thiefID;
         // Unlocked contracts are looked up by unlock date, and all others by creation date.
         DateTime time = Convert.ToDateTime(currentContract.creationDate);
         if (currentContract.isUnlocked) {

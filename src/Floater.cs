@@ -25,7 +25,7 @@ public class Floater : MonoBehaviour
         text.color = new Color(text.color.r, text.color.g, text.color.b, 0f);
         // Text size is measured before the string is committed, so the panels can be sized to fit
         // it.
-        var textBox = (Bounds) text.GetEstimatedMeshBoundsForString(floaterText);
+        var textBox = text.GetEstimatedMeshBoundsForString(floaterText);
         text.color = new Color(((Color) floaterTextColor).r, ((Color) floaterTextColor).g, ((Color) floaterTextColor).b, 0f);
         bg.color = new Color(((Color) floaterColor).r, ((Color) floaterColor).g, ((Color) floaterColor).b, 0f);
         text.text = floaterText;

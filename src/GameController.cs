@@ -139,9 +139,9 @@ public class GameController : MonoBehaviour
 		cards = new Card[width, height];
 		slots = new Transform[width, height];
 
-		currentGamePool = Instantiate(GamePoolPrefab) as GameObject;
-		currentAnimationPool = Instantiate(AnimationPoolPrefab) as GameObject;
-		currentChestPool = Instantiate(ChestPoolPrefab) as GameObject;
+		currentGamePool = Instantiate(GamePoolPrefab);
+		currentAnimationPool = Instantiate(AnimationPoolPrefab);
+		currentChestPool = Instantiate(ChestPoolPrefab);
 	}
 
 	void Start()
@@ -216,11 +216,11 @@ public class GameController : MonoBehaviour
 		canTap = false;
 		
 		if(currentGamePool == null) {
-			currentGamePool = Instantiate(GamePoolPrefab) as GameObject;
+			currentGamePool = Instantiate(GamePoolPrefab);
 		}
 		
 		if(currentAnimationPool == null) {
-			currentAnimationPool = Instantiate(AnimationPoolPrefab) as GameObject;
+			currentAnimationPool = Instantiate(AnimationPoolPrefab);
 		}
 		
 		if(restartFromPause)
@@ -427,7 +427,7 @@ public class GameController : MonoBehaviour
 		isFirstDeal = false;
 	
 		/* Create player */
-		Card nextCard = (PoolManager.Pools["Pool"].Spawn ("cardPlayer") as Transform).gameObject.GetComponent<Card> ();
+		Card nextCard = PoolManager.Pools["Pool"].Spawn ("cardPlayer").gameObject.GetComponent<Card> ();
 		nextCard.gameObject.transform.parent = CardsAnchor;
 		nextCard.gameObject.transform.localScale = Vector3.one;
 		nextCard.gameObject.transform.localPosition = Vector3.zero;
@@ -458,9 +458,9 @@ public class GameController : MonoBehaviour
 			nextCard = null;
 		
 			if (data.cardType == "Chest") {
-				nextCard = (PoolManager.Pools ["ChestPool"].Spawn ("cardChest") as Transform).gameObject.GetComponent<Card> ();
+				nextCard = PoolManager.Pools ["ChestPool"].Spawn ("cardChest").gameObject.GetComponent<Card> ();
 			} else {
-				nextCard = (PoolManager.Pools["Pool"].Spawn ("cardTemplate") as Transform).gameObject.GetComponent<Card>();
+				nextCard = PoolManager.Pools["Pool"].Spawn ("cardTemplate").gameObject.GetComponent<Card>();
 			}
 		
 			nextCard.transform.parent = CardsAnchor;
@@ -600,7 +600,7 @@ public class GameController : MonoBehaviour
 			isFirstDeal = false;
 
 			/* Create player */
-			Card nextCard = (PoolManager.Pools ["Pool"].Spawn ("cardPlayer") as Transform).gameObject.GetComponent<Card> ();
+			Card nextCard = PoolManager.Pools ["Pool"].Spawn ("cardPlayer").gameObject.GetComponent<Card> ();
 			nextCard.gameObject.transform.parent = CardsAnchor;
 			nextCard.gameObject.transform.localPosition = new Vector3 (GameAnchor.position.x, -UIUtility.GetScreenHeight() - 500, 0.0f);
 			nextCard.gameObject.transform.localScale = Vector3.one;
@@ -725,10 +725,10 @@ public class GameController : MonoBehaviour
 					Card nextCard = null;
 				
 					if(cardType == "Chest") {
-						nextCard = (PoolManager.Pools["ChestPool"].Spawn ("cardChest") as Transform).gameObject.GetComponent<Card>();
+						nextCard = PoolManager.Pools["ChestPool"].Spawn ("cardChest").gameObject.GetComponent<Card>();
 					}
 					else {
-						nextCard = (PoolManager.Pools["Pool"].Spawn ("cardTemplate") as Transform).gameObject.GetComponent<Card>();
+						nextCard = PoolManager.Pools["Pool"].Spawn ("cardTemplate").gameObject.GetComponent<Card>();
 					}
 				
 					nextCard.transform.parent = CardsAnchor;
@@ -1303,10 +1303,10 @@ public IEnumerator CoScore()
 						
 							StatisticsManager.Instance.UpdateTreasureStolen(value);
 						
-							stolenThisTurn += (int)value;
+							stolenThisTurn += value;
 						
 								if (value > 0) {
-								floaterManager.AddFloater("+" + (int)value, "yellow", "black", selectedCards[i].transform.position, selectedCards[i].cardState.ID);
+								floaterManager.AddFloater("+" + value, "yellow", "black", selectedCards[i].transform.position, selectedCards[i].cardState.ID);
 							}
 						
 							if(AudioController.GetCategoryVolume("Sound") != 0) {
@@ -1356,7 +1356,7 @@ public IEnumerator CoScore()
 							// value is; gold itself is still credited with the full value.
 							for (int j = 0; j < value; j++) {
 								if (j <= 25) {
-									Debris diamond = (PoolManager.Pools["Pool"].Spawn("diamond") as Transform).GetComponent<Debris>();
+									Debris diamond = PoolManager.Pools["Pool"].Spawn("diamond").GetComponent<Debris>();
 									
 									diamond.transform.parent = CardsAnchor;
 									diamond.transform.position = new Vector3(UnityEngine.Random.Range(selectedCards[i].transform.position.x - 100, selectedCards[i].transform.position.x + 100),
@@ -1445,7 +1445,7 @@ public IEnumerator CoScore()
 					StatisticsManager.Instance.UpdateTreasureStolen(startGold);
 				
 					if (startGold > 0) {
-						floaterManager.AddFloater("+" + (int)startGold, "yellow", "black", selectedCards[i].transform.position, selectedCards[i].cardState.ID);
+						floaterManager.AddFloater("+" + startGold, "yellow", "black", selectedCards[i].transform.position, selectedCards[i].cardState.ID);
 					}
 
 					cardPlayer.cardPlayerUI.UpdatePlayerUI ();
@@ -1466,7 +1466,7 @@ public IEnumerator CoScore()
 					int nextSortLayer = layerManager.GetNextHighestSortLayer();
 					
 					for (int j = 0; j < startGold; j++) {
-						Debris diamond = (PoolManager.Pools["Pool"].Spawn("diamond") as Transform).GetComponent<Debris>();
+						Debris diamond = PoolManager.Pools["Pool"].Spawn("diamond").GetComponent<Debris>();
 						
 						diamond.transform.parent = CardsAnchor;
 						diamond.transform.position = new Vector3(UnityEngine.Random.Range(selectedCards[i].transform.position.x - 100, selectedCards[i].transform.position.x + 100),
@@ -1576,7 +1576,7 @@ public IEnumerator CoScore()
 						}
 						
 						if(ObscuredPrefs.GetString ("gameMode") != "tutorial") {
-							(PoolManager.Pools["Pool"].Spawn ("endBird") as Transform).transform.parent = GameAnchor;
+							PoolManager.Pools["Pool"].Spawn ("endBird").transform.parent = GameAnchor;
 						}
 					}
 				}
@@ -1732,7 +1732,7 @@ public IEnumerator CoScore()
 								floaterManager.AddFloater("+1", "white", "black", inventoryCards[i].transform.position, inventoryCards[i].cardState.ID);
 					
 								int layer = Instance.layerManager.GetNextHighestSortLayer() ;
-								tk2dSpriteAnimator levelUpAnim = (PoolManager.Pools["Pool"].Spawn ("chestLevelAnim") as Transform).GetComponent<tk2dSpriteAnimator>();
+								tk2dSpriteAnimator levelUpAnim = PoolManager.Pools["Pool"].Spawn ("chestLevelAnim").GetComponent<tk2dSpriteAnimator>();
 								levelUpAnim.transform.parent = inventoryCards[i].transform;
 								levelUpAnim.transform.localPosition = new Vector3 (0, 150, 0);
 								levelUpAnim.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -1795,7 +1795,7 @@ public IEnumerator CoScore()
 				StartCoroutine(UIUtility.CoShake(10f, 0.2f, GameAnchor.gameObject));
 
 				int layer = Instance.layerManager.GetNextHighestSortLayer() ;
-				tk2dSpriteAnimator levelUpAnim = (PoolManager.Pools["Pool"].Spawn ("chestLevelAnim") as Transform).GetComponent<tk2dSpriteAnimator>();
+				tk2dSpriteAnimator levelUpAnim = PoolManager.Pools["Pool"].Spawn ("chestLevelAnim").GetComponent<tk2dSpriteAnimator>();
 				levelUpAnim.transform.parent = card.transform;
 				levelUpAnim.transform.localPosition = new Vector3 (0, 150, 0);
 				levelUpAnim.transform.localRotation = Quaternion.Euler(Vector3.zero);

@@ -95,14 +95,14 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			guildMasterController.StartCoroutine(guildMasterController.CoShake(12f, 0.2f));
 			
 			//Particle
-			GameObject cardPart = (GameObject)GameObject.Instantiate(cardParticle);
+			GameObject cardPart = GameObject.Instantiate(cardParticle);
 			cardPart.transform.position = card.transform.position;
 			cardPart.transform.parent = card.transform;
 			cardPart.transform.localScale = card.transform.localScale;
 			cardPart.GetComponent<SortingLayerExposed>().UpdateOrder(card.cardBase.SortingOrder + 15);
 			
 			//Level Up Anim
-			tk2dSpriteAnimator animObj = ((GameObject)GameObject.Instantiate(levelUpAnim)).GetComponent<tk2dSpriteAnimator>();
+			tk2dSpriteAnimator animObj = GameObject.Instantiate(levelUpAnim).GetComponent<tk2dSpriteAnimator>();
 			animObj.transform.parent = card.transform;
 			animObj.transform.localPosition = new Vector3(0,150,0);
 			animObj.transform.localRotation = Quaternion.Euler(Vector3.zero);
@@ -129,7 +129,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 		case 0:
 			AudioController.Play("swoosh");
 			
-			uOC = ((GameObject)GameObject.Instantiate(unlockOverlayPrefab)).GetComponent<UnlockOverlayController>();
+			uOC = GameObject.Instantiate(unlockOverlayPrefab).GetComponent<UnlockOverlayController>();
 			// The overlay and the card each take the next highest sort layer, so the card draws
 			// above the overlay.
 			uOC.StartCoroutine(uOC.CoToggleDisplay(true, guildMasterController.guildMasterChestController.layerManager.GetNextHighestSortLayer()));
@@ -145,7 +145,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			StartCoroutine(guildMasterController.CoShake(12f, 0.2f));
 			
 			AudioController.Play("keyTurn");
-			GameObject keyPart0 = (GameObject)GameObject.Instantiate(keyParticle);
+			GameObject keyPart0 = GameObject.Instantiate(keyParticle);
 			keyPart0.transform.parent = currentUnlockCard.transform;
 			keyPart0.transform.localScale = currentUnlockCard.transform.localScale;
 			keyPart0.transform.position = currentUnlockCard.key0.transform.position;
@@ -153,7 +153,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			
 			// The card is reparented to a floater at the origin for the rest of the sequence;
 			// stage 6 moves it back and destroys the floater.
-			currentUnlockFloater = (GameObject)GameObject.Instantiate(unlockFloater);
+			currentUnlockFloater = GameObject.Instantiate(unlockFloater);
 			currentUnlockFloater.transform.position = Vector3.zero;
 			currentUnlockCard.transform.parent = currentUnlockFloater.transform;
 			currentUnlockCard.transform.localPosition = Vector3.zero;
@@ -165,7 +165,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			currentUnlockCard.key0.gameObject.SetActive(false);
 			currentUnlockCard.key1.gameObject.SetActive(true);
 			
-			GameObject keyPart = (GameObject)GameObject.Instantiate(keyParticle);
+			GameObject keyPart = GameObject.Instantiate(keyParticle);
 			keyPart.transform.parent = currentUnlockCard.transform;
 			keyPart.transform.localScale = currentUnlockCard.transform.localScale;
 			keyPart.transform.position = currentUnlockCard.key1.transform.position;
@@ -184,7 +184,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			currentUnlockCard.key1.gameObject.SetActive(false);
 			currentUnlockCard.key2.gameObject.SetActive(true);
 			
-			GameObject keyPart2 = (GameObject)GameObject.Instantiate(keyParticle);
+			GameObject keyPart2 = GameObject.Instantiate(keyParticle);
 			keyPart2.transform.parent = currentUnlockCard.transform;
 			keyPart2.transform.localScale = currentUnlockCard.transform.localScale;
 			keyPart2.transform.position = currentUnlockCard.key1.transform.position;
@@ -209,7 +209,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			HOTween.To(currentUnlockCard.lockBottom, 0.3f, "color", new Color(1f,1f,1f,0f), false, EaseType.EaseOutSine, 0);
 			
 			currentUnlockCard.chainUI.gameObject.SetActive(false);
-			GameObject chainPart = (GameObject)GameObject.Instantiate(chainParticle);
+			GameObject chainPart = GameObject.Instantiate(chainParticle);
 			chainPart.transform.position = currentUnlockCard.transform.position;
 			chainPart.transform.parent = currentUnlockCard.transform;
 			chainPart.transform.localScale = currentUnlockCard.transform.localScale;
@@ -235,7 +235,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			currentUnlockCard.pack.SetSprite("packOpen");
 			AudioController.Play("tear");
 			
-			GameObject packPart = (GameObject)GameObject.Instantiate(packParticle);
+			GameObject packPart = GameObject.Instantiate(packParticle);
 			packPart.transform.position = currentUnlockCard.transform.position;
 			packPart.transform.parent = currentUnlockCard.transform;
 			packPart.transform.localScale = currentUnlockCard.transform.localScale;
@@ -250,7 +250,7 @@ public class GuildMasterStatusUI : MonoBehaviour {
 			currentUnlockStep++;
 			break;
 		case 5:
-			GameObject cardPart = (GameObject)GameObject.Instantiate(cardParticle);
+			GameObject cardPart = GameObject.Instantiate(cardParticle);
 			cardPart.transform.position = currentUnlockCard.transform.position;
 			cardPart.transform.parent = currentUnlockCard.transform;
 			cardPart.transform.localScale = currentUnlockCard.transform.localScale;

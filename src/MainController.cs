@@ -191,7 +191,7 @@ public class MainController : MonoBehaviour
     	// the menu destroys itself.
     	if(!settingsMenu)
         {
-            settingsMenu = Instantiate(SettingsMenuPrefab) as GameObject;
+            settingsMenu = Instantiate(SettingsMenuPrefab);
             settingsMenu.transform.parent = anchor;
         }
     }
@@ -200,7 +200,7 @@ public class MainController : MonoBehaviour
     {
         if(!gpLoginMenu)
         {
-            gpLoginMenu = Instantiate(GPLoginMenuPrefab) as GameObject;
+            gpLoginMenu = Instantiate(GPLoginMenuPrefab);
             gpLoginMenu.transform.parent = anchor;
         }
     }

@@ -48,7 +48,7 @@ public class ReplayController : MonoBehaviour
         GC.inventoryController.AlignArm();
         GC.inventoryController.CreateInventory(replay.inventoryData.slot);
 
-        Card player = (PoolManager.Pools["Pool"].Spawn("cardPlayer") as Transform).gameObject.GetComponent<Card>();
+        Card player = PoolManager.Pools["Pool"].Spawn("cardPlayer").gameObject.GetComponent<Card>();
         player.transform.parent = GC.CardsAnchor;
         player.transform.localScale = Vector3.one;
         GC.cardPlayer = player;
@@ -154,11 +154,11 @@ public class ReplayController : MonoBehaviour
                     Card card;
                     if (data.cardType == "Chest")
                     {
-                        card = (PoolManager.Pools["ChestPool"].Spawn("cardChest") as Transform).gameObject.GetComponent<Card>();
+                        card = PoolManager.Pools["ChestPool"].Spawn("cardChest").gameObject.GetComponent<Card>();
                     }
                     else
                     {
-                        card = (PoolManager.Pools["Pool"].Spawn("cardTemplate") as Transform).gameObject.GetComponent<Card>();
+                        card = PoolManager.Pools["Pool"].Spawn("cardTemplate").gameObject.GetComponent<Card>();
                     }
                     card.transform.parent = GC.CardsAnchor;
                     card.transform.localPosition = new Vector3(0, 500, 0);

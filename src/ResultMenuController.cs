@@ -435,7 +435,7 @@ public class ResultMenuController : MonoBehaviour
 		/// <param name="position">Position.</param>
 		public IEnumerator CoSpawnSmokeFX(Vector3 position, int layer, bool anchor = true)
 		{
-				GameObject sObj = Instantiate(smokeFX) as GameObject;
+				GameObject sObj = Instantiate(smokeFX);
 
 				// sorting order issues, put on gui anchor
 				if (anchor) {

@@ -183,7 +183,7 @@ public class SettingsMenuController : MonoBehaviour
 
     void Statistics()
     {
-        GameObject go = Instantiate(statisticsMenuPrefab) as GameObject;
+        GameObject go = Instantiate(statisticsMenuPrefab);
         // The statistics menu is parented beside this popup, so it survives this popup's
         // destruction.
         go.transform.parent = transform.parent.transform;

@@ -25,7 +25,7 @@ public class StatisticsMenuController : MonoBehaviour {
         int xPos = 0;
         int yPos = 0;
         foreach (StatisticHeistData data in StatisticsManager.Instance.statistics.heistData) {
-            GameObject newBar = Instantiate (statisticsHeistItemPrefab) as GameObject;
+            GameObject newBar = Instantiate (statisticsHeistItemPrefab);
             StatisticHeistItemController control = newBar.GetComponent<StatisticHeistItemController> ();
             control.transform.parent = content;
             control.transform.localPosition = new Vector3 (xPos, yPos, 12f);
@@ -56,7 +56,7 @@ public class StatisticsMenuController : MonoBehaviour {
         GameObject divider = null;
         // Two fixed rows: i = 0 shows chests opened and i = 1 shows treasures stolen.
         for (int i = 0; i < 2; i++) {
-            GameObject newBar = Instantiate (statisticsSingleItemPrefab) as GameObject;
+            GameObject newBar = Instantiate (statisticsSingleItemPrefab);
             StatisticSingleItemController control = newBar.GetComponent<StatisticSingleItemController> ();
             control.transform.parent = content;
             control.transform.localPosition = new Vector3 (xPos, yPos, 12f);

@@ -350,7 +350,7 @@ public class TrophyController : MonoBehaviour
         scores = 30;
 
         for (int i=1;i<=scores;i++){
-            TrophyItemController HighscoreItemController = Instantiate(highscoreItemPrefab).GetComponent<TrophyItemController>() as TrophyItemController;
+            TrophyItemController HighscoreItemController = Instantiate(highscoreItemPrefab).GetComponent<TrophyItemController>();
             HighscoreItemController.transform.parent = content;
             HighscoreItemController.transform.localPosition = new Vector3(x, y, 6);
             HighscoreItemController.rankText.SetText(i.ToString() + ".");
@@ -453,7 +453,7 @@ public class TrophyController : MonoBehaviour
                     if (isAccepatbleScore)
                     {
 
-                        TrophyItemController HighscoreItemController = Instantiate(highscoreItemPrefab).GetComponent<TrophyItemController>() as TrophyItemController;
+                        TrophyItemController HighscoreItemController = Instantiate(highscoreItemPrefab).GetComponent<TrophyItemController>();
                         HighscoreItemController.transform.parent = content;
                         HighscoreItemController.transform.localPosition = new Vector3(x, y, 6);
                         HighscoreItemController.rankText.SetText(i.ToString() + ".");

@@ -276,7 +276,7 @@ public class TutorialController : MonoBehaviour
 				// drop-onto-the-table look.
 				card.transform.localScale = new Vector3(1.1f, 1.1f, 1.1f);
 				GameController.Instance.cardPlayer = card;
-				GameController.Instance.cards[x, y] = (Card)GameController.Instance.cardPlayer;
+				GameController.Instance.cards[x, y] = GameController.Instance.cardPlayer;
 				GameController.Instance.cardPlayer.x = x;
 				GameController.Instance.cardPlayer.y = y;
 				card.Create("Player");
