@@ -12,7 +12,7 @@ public class TutorialTests
 		return s;
 	}
 
-	// J20: a first run's Play starts the tutorial; the first lesson steps on by taps and deals from
+	// A first run's Play starts the tutorial; the first lesson steps on by taps and deals from
 	// the tutorial data, hands over for the player's own path and hold, and goes on to the next
 	// lesson; the last lesson's tap starts the first real heist.
 	[Fact]
@@ -33,7 +33,7 @@ public class TutorialTests
 		Assert.Contains("GameController/deckText: \"12\"", s.Show());
 	}
 
-	// J21: the list holds "all" and the ten lessons; a lesson played from it comes back to the list
+	// The list holds "all" and the ten lessons; a lesson played from it comes back to the list
 	// where it was scrolled to; Back goes to the main menu, and the list opens again where it was left.
 	[Fact]
 	public void ALessonFromTheListComesBackToItAndBackKeepsTheScrollPlace()

@@ -4,7 +4,7 @@ using Xunit;
 
 public class VaultTests
 {
-	// J36: two treasure cards dragged up into the vault fill it (4 + 6 = 10); the Shadow Oil is
+	// Two treasure cards dragged up into the vault fill it (4 + 6 = 10); the Shadow Oil is
 	// unlocked and goes into the next heist's deck.
 	[Fact]
 	public void FeedingTenUnlocksShadowOilForTheNextHeist()
@@ -24,7 +24,7 @@ public class VaultTests
 		Assert.False(ObscuredPrefs.GetBool("shadowOilActive"));
 	}
 
-	// J37: a tap on the beta screen goes to the intro.
+	// A tap on the beta screen goes to the intro.
 	[Fact]
 	public void TapOnBetaScreenGoesToIntro()
 	{
