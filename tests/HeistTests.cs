@@ -264,6 +264,20 @@ public class HeistTests
 		Assert.True(GC.canTap);
 	}
 
+	// A Light trap that fires lights the unlit cards beside it; taken off the path, it puts them out
+	// with their trap flag and icon (contract seed 5: the trap on slot20 beside the thief, lighting
+	// the Sneak on slot21).
+	[Fact]
+	public void ALightTrapTakenOffThePathPutsOutWhatItLit()
+	{
+		var s = HideoutTests.ThiefTenContract(5);
+		GC.stealth = GC.currentStealth = 2;
+		Assert.Contains(s.Do("tap slot20", "wait 2").Show().Split('\n'), l => l.StartsWith("slot21:") && l.EndsWith("[fireTrapIcon]"));
+		Assert.True(At(2, 1).cardState.isLightTrapped);
+		Assert.DoesNotContain("fireTrapIcon", s.Do("tap slot20", "wait 2").Show());
+		Assert.False(At(2, 1).cardState.isLightTrapped || At(2, 1).cardState.isIlluminated);
+	}
+
 	// Out of stealth, the thief is caught where a guard sees him in the light (seed 1: the rope
 	// arrow swaps him onto the Warden's lit slot11, watched by the Guards on slot10 and slot21), and
 	// in the dark may shadow-step the unlit guard next to his path (seed 5: Guard on slot21).

@@ -114,21 +114,28 @@ public class HideoutTests : IDisposable
 		Assert.Contains("\"username\":\"bob\",\"score\":5,\"chest\":1", ObscuredPrefs.GetString("contractHighscoreBackup"));
 	}
 
+	// Contract 0 played with thief 10 as Play starts it, its deck and deal seeded by `seed`.
+	internal static Session ThiefTenContract(int seed)
+	{
+		var s = new Session(null, DailyTests.Player).Do("wait 25");
+		Slot(0).thiefID = 10;
+		UnityEngine.Random.InitState(seed);
+		ObscuredPrefs.SetInt("currentContractID", 0);
+		ObscuredPrefs.SetString("gameMode", "contract");
+		ObscuredPrefs.SetString("contractDeck", new UnityEngine.GameObject().AddComponent<SeededDeckCreator>().GetSeededDeckJson(seed));
+		ObscuredPrefs.SetString("sceneToLoad", "GameScene");
+		HeistDataManager.Instance.currentHeistID = -2;
+		LoadManager.Instance.LoadScene("LoadScene", 250);
+		return s.Do("wait 10");
+	}
+
 	// Thief 10's gold follows the path: the preview adds a sneak's value once, as the walk does.
 	[Fact]
 	public void ThiefTenPreviewsTheGoldThatThePathGives()
 	{
-		var s = new Session(null, DailyTests.Player).Do("wait 25");
-		Slot(0).thiefID = 10;
-		UnityEngine.Random.InitState(5);
-		ObscuredPrefs.SetInt("currentContractID", 0);
-		ObscuredPrefs.SetString("gameMode", "contract");
-		ObscuredPrefs.SetString("contractDeck", new UnityEngine.GameObject().AddComponent<SeededDeckCreator>().GetSeededDeckJson(5));
-		ObscuredPrefs.SetString("sceneToLoad", "GameScene");
-		HeistDataManager.Instance.currentHeistID = -2;
-		LoadManager.Instance.LoadScene("LoadScene", 250);
 		// Seed 5 deals the thief on slot10, a Traitor below it and a Sneak of 1 beside that.
-		Assert.Contains("playerGoldText: \"10+1\"", s.Do("wait 10", "tap slot11", "wait 1", "tap slot21").Show());
+		var s = ThiefTenContract(5);
+		Assert.Contains("playerGoldText: \"10+1\"", s.Do("tap slot11", "wait 1", "tap slot21").Show());
 		Assert.Contains("playerGoldText: \"11\"", s.Do("hold slot10", "wait 5").Show());
 	}
 
