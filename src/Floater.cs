@@ -27,7 +27,6 @@ public class Floater : MonoBehaviour
         // it.
         var textBox = text.GetEstimatedMeshBoundsForString(floaterText);
         text.color = new Color(((Color) floaterTextColor).r, ((Color) floaterTextColor).g, ((Color) floaterTextColor).b, 0f);
-        bg.color = new Color(((Color) floaterColor).r, ((Color) floaterColor).g, ((Color) floaterColor).b, 0f);
         text.text = floaterText;
         text.Commit();
         // Adds 200 to the next layer so the bubble draws above other sorted layers; shadow, panel
