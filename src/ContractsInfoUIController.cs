@@ -297,10 +297,10 @@ public class ContractsInfoUIController : MonoBehaviour
 
         ContractsManager.Instance.currentContracts.contracts[currentInfoCard.ID].isUnlocked = true;
 
-        // Stored as local-time strings. They are read back later with Convert.ToDateTime, so both
-        // sides depend on the same culture settings.
-        ContractsManager.Instance.currentContracts.contracts[currentInfoCard.ID].endDate = System.DateTime.Now.AddHours(24).ToString();
-        ContractsManager.Instance.currentContracts.contracts[currentInfoCard.ID].unlockDate = System.DateTime.Now.ToString();
+        // Stored as local-time strings in the sortable form, which Convert.ToDateTime reads back
+        // whatever the device's culture settings are.
+        ContractsManager.Instance.currentContracts.contracts[currentInfoCard.ID].endDate = System.DateTime.Now.AddHours(24).ToString("s");
+        ContractsManager.Instance.currentContracts.contracts[currentInfoCard.ID].unlockDate = System.DateTime.Now.ToString("s");
 
         ContractsManager.Instance.Save();
 

@@ -237,7 +237,7 @@ public class ContractsManager : MonoBehaviour
         currentContracts.contracts[contractID].thiefID = availableThieves[contractID];
         currentContracts.contracts[contractID].isUnlocked = false;
         currentContracts.contracts[contractID].unlockRequirement = GetUnlockRequirement(contractID);
-        currentContracts.contracts[contractID].creationDate = currentDate.ToString();
+        currentContracts.contracts[contractID].creationDate = currentDate.ToString("s");
 
         print("Thief: " + currentContracts.contracts[contractID].thiefID + ", Unlock: " + currentContracts.contracts[contractID].unlockRequirement);
     }

@@ -118,7 +118,7 @@ public class DailyHeistController : MonoBehaviour {
 								string.IsNullOrEmpty (ObscuredPrefs.GetString ("ID"))) {
 								StartCoroutine (CoLoadUsernameMenu ());
 							} else {
-								ObscuredPrefs.SetString ("fixedDailyTime", serverTime.ToString ());
+								ObscuredPrefs.SetString ("fixedDailyTime", serverTime.ToString ("s"));
 								ObscuredPrefs.Save ();
 								StartCoroutine (CoLoadDaily ());
 							}
@@ -145,7 +145,7 @@ public class DailyHeistController : MonoBehaviour {
 							}
 						}
 					} else {
-						ObscuredPrefs.SetString ("fixedDailyTime", serverTime.ToString ());
+						ObscuredPrefs.SetString ("fixedDailyTime", serverTime.ToString ("s"));
 						ObscuredPrefs.Save ();
 						if (string.IsNullOrEmpty (ObscuredPrefs.GetString ("username")) && 
 						    string.IsNullOrEmpty (ObscuredPrefs.GetString ("ID"))) {

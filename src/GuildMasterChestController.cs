@@ -91,7 +91,7 @@ public class GuildMasterChestController : MonoBehaviour
         System.DateTime now = UnbiasedTime.Instance.Now();
         // Stores the current unbiased time as the slot's unlock time and saves at once, so the
         // reward survives a restart.
-        ChestDataManager.Instance.chests.chest[0].currentUnlock[0].time = now.ToString();
+        ChestDataManager.Instance.chests.chest[0].currentUnlock[0].time = now.ToString("s");
         ChestDataManager.Instance.Save();
 
         chestUnlockTimeText.SetText(string.Empty);

@@ -77,7 +77,7 @@ public IEnumerator CoUpdateChestTime(){
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.Save();
 		// The end time is stored as a string in the chest data, and CoUpdateChestTime parses it
 		// back.
-		ChestDataManager.Instance.chests.chest[0].currentUnlock[0].time = now.ToString();
+		ChestDataManager.Instance.chests.chest[0].currentUnlock[0].time = now.ToString("s");
 		ChestDataManager.Instance.Save();
 		
 		canUpdateTimer = true;

@@ -142,7 +142,7 @@ public class DailyTests : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_SERVER", url);
 		var s = new Session(null, Player).Do("wait 25");
-		WinDaily(s);
+		using (new Culture("en-US")) WinDaily(s);
 		s.Do("wait 5");
 		var day = Convert.ToDateTime(ObscuredPrefs.GetString("fixedDailyTime"));
 		using (var http = new HttpClient())
@@ -152,7 +152,9 @@ public class DailyTests : IDisposable
 			Assert.Equal(ReplayManager.Instance.GetCurrentReplay(), http.GetStringAsync(url + "/CardThief/replay/getReplay.php?replayID=r1").Result);
 		}
 		int gold = GC.gold;
-		var again = new Session(null, File.ReadAllText(s.PrefsFile)).Do("wait 25", "tap dailyButton", "wait 5");
+		// Played on a device set to US English, the day is still today's after a switch to British English.
+		Session again;
+		using (new Culture("en-GB")) again = new Session(null, File.ReadAllText(s.PrefsFile)).Do("wait 25", "tap dailyButton", "wait 5");
 		Assert.Contains("DailyResultMenu/playerScore/scoreText: \"" + gold + "\"", again.Show());
 	}
 

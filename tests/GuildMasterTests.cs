@@ -78,6 +78,10 @@ public class GuildMasterTests
 		Assert.Equal(drops.Count(d => d == "Stolen"), StolenGoodsManager.Instance.GetTotalAmountOfStolenGoodsFromHeist(new() { 0 }));
 		Assert.Contains("Insignia", drops);
 		Assert.Equal(1, StatisticsManager.Instance.statistics.chestsOpened);
+		// A timer started on a device set to US English still runs after a switch to British English.
+		using (new Culture("en-US")) s = GuildMaster(Chest).Do("tap chestsButton", "wait 3", "drag chestInventorySlot0 chestSlot");
+		using (new Culture("en-GB")) s = new Session("GuildMasterScene", File.ReadAllText(s.PrefsFile)).Do("wait 1", "tap chestsButton", "wait 1");
+		Assert.Matches("chestUnlockTimeText: \"\\d+s\"", s.Show());
 	}
 
 	[Fact]

@@ -80,6 +80,10 @@ public class HideoutTests : IDisposable
 		s.Do("tap buttonRight", "tap buttonLeft", "wait 2");
 		Assert.False(Slot(0).isUnlocked);
 		Assert.Contains("thiefSlots0/" + Name(Slot(0).thiefID) + " / 0/image: [thiefLocked]", s.Show());
+		// Unlocked on a device set to US English, the day still runs after a switch to British English.
+		using (new Culture("en-US")) s = Hideout(lack: 0).Do("tap unlockButton", "wait 2");
+		using (new Culture("en-GB")) s = new Session(null, System.IO.File.ReadAllText(s.PrefsFile)).Do("wait 25", "tap hideoutButton", "wait 5");
+		Assert.Contains("timeLeftText: \"Time left:\\n23h 59m", s.Show());
 	}
 
 	// The first time a name is asked (offline none comes, and the contracts can still be browsed);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GameStart;
 using Xunit;
@@ -24,4 +25,14 @@ public sealed class Session
 	}
 
 	public string Show() => Commands.Show();
+}
+
+// The device's language and region settings, from here until disposed.
+public sealed class Culture : IDisposable
+{
+	readonly CultureInfo before = CultureInfo.CurrentCulture;
+
+	public Culture(string name) { CultureInfo.CurrentCulture = new CultureInfo(name); }
+
+	public void Dispose() => CultureInfo.CurrentCulture = before;
 }
